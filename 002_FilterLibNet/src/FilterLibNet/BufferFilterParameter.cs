@@ -1,0 +1,34 @@
+using std;
+
+
+namespace FilterLibNet
+{
+	/// <summary>
+	/// The managed Buffer is kept so that Value returns the same object. Default returns that same
+	/// field.
+	/// </summary>
+	public class BufferFilterParameter : FilterParameter
+	{
+		private unsafe brarerix.filter.filter_parameter_buffer* _param;
+
+		private Buffer _value;
+
+		public unsafe Buffer Value
+		{
+			get
+			{
+				return _value;
+			}
+			// A null value throws when get_interface is called, after _value has already been
+			// changed.
+			set
+			{
+				_value = value;
+				brarerix.filter.buffer* bufferInterface = value.get_interface();
+				Module1.cky((uc*)((byte*)_param + 32), bufferInterface);
+			}
+		}
+
+		public Buffer Default => _value;
+	}
+}

@@ -1,0 +1,13 @@
+namespace PluginInterface
+{
+    /// <summary>
+    /// Side of a menu button on which its image is placed.
+    /// </summary>
+    public enum ImagePosition
+    {
+        Left,
+        Right,
+        Top,
+        Bottom
+    }
+}

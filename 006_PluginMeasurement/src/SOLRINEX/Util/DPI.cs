@@ -1,0 +1,54 @@
+using System;
+using System.Drawing;
+using System.Runtime.InteropServices;
+
+namespace SOLRINEX.Util
+{
+    public class DPI
+    {
+        public static float ScalingFactor { get; private set; }
+
+        public static int DpiX { get; private set; }
+
+        public static int DpiY { get; private set; }
+
+        public DPI()
+        {
+
+        }
+
+        /// <summary>
+        /// Read once per process, so later DPI changes are not seen. ScalingFactor uses horizontal
+        /// DPI only; 144 DPI gives 1.5.
+        /// </summary>
+        static DPI()
+        {
+            using(Graphics g = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero))
+            {
+                IntPtr desktop = g.GetHdc();
+
+                int LogicalScreenHeight = NativeMethods.GetDeviceCaps(desktop, (int)(DeviceCap.LOGPIXELSY));
+                int LogicalScreenWidth = NativeMethods.GetDeviceCaps(desktop, (int)(DeviceCap.LOGPIXELSX));
+
+                DPI.DpiX = LogicalScreenWidth;
+                DPI.DpiY = LogicalScreenHeight;
+                DPI.ScalingFactor = LogicalScreenWidth / 96f;
+            }
+        }
+
+        /// <summary>
+        /// Index values passed to GetDeviceCaps.
+        /// </summary>
+        private enum DeviceCap
+        {
+            LOGPIXELSX = 88,
+            LOGPIXELSY = 90,
+        }
+
+        private static class NativeMethods
+        {
+            [DllImport("gdi32.dll", CharSet = CharSet.Auto, SetLastError = true, ExactSpelling = true)]
+            public static extern int GetDeviceCaps(IntPtr hDC, int nIndex);
+        }
+    }
+}
