@@ -1,0 +1,9 @@
+namespace BRARERIX.Image
+{
+    /// <summary>
+    /// An image handed out by the host.
+    /// </summary>
+    public class ImageDescriptor
+    {
+    }
+}
