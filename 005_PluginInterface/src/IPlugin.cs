@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -17,6 +18,12 @@ namespace PluginInterface
 		void UpdateContext(IPluginContext context);
 
 		bool HasOverlay { get; }
+
+		event EventHandler<MouseEventArgs> LiveViewMouseMove;
+		event EventHandler<MouseEventArgs> LiveViewMouseClick;
+		event EventHandler<MouseEventArgs> LiveViewMouseDoubleClick;
+		event EventHandler<MouseEventArgs> LiveViewMouseDown;
+		event EventHandler<MouseEventArgs> LiveViewMouseUp;
 
 		// event triggers
 		void OnMouseMove(MouseEventArgs e);

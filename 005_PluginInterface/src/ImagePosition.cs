@@ -8,6 +8,8 @@ namespace PluginInterface
         Left,
         Right,
         Top,
-        Bottom
+        Bottom,
+        TextOnly,
+        ImageOnly
     }
 }

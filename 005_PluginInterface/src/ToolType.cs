@@ -19,6 +19,15 @@ namespace PluginInterface
         Calib,
         Arrow,
         Annotation,
-        Hardness
+        Hardness,
+
+        // Names the measurement plug-in uses for the same tools.
+        ChooseObject = Select,
+        PointPickLine = LinePointDistance,
+        CircleShape = Circle,
+        CircleShape3Point = Circle3Point,
+        HardnessTest = Hardness,
+        Calibration = Calib,
+        Arc3Point = Arc
     }
 }

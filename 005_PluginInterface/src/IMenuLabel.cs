@@ -1,0 +1,9 @@
+namespace PluginInterface
+{
+    /// <summary>
+    /// A text-only menu item.
+    /// </summary>
+    public interface IMenuLabel : IMenuBaseItem
+    {
+    }
+}
