@@ -182,7 +182,7 @@ namespace PluginMeasurement
                 _zoomValues = new List<ConfigValues>();
                 // A new set starts with one "1x" level at 100 dots per unit with an undefined
                 // unit, already selected.
-                ConfigValues v = new ConfigValues() { Name = "1x", DotsPerUnit = 100, Unit = LengthUnit.Undefined };
+                ConfigValues v = new ConfigValues() { Name = "1x", DotsPerUnit = 100, Unit = LengthUnit.Millimeter };
                 _zoomValues.Add(v);
                 SelectedZoomFactor = v;
             }

@@ -11,7 +11,7 @@ namespace PluginMeasurement
     /// <summary>
     /// renders images, the fallback renderer
     /// </summary>
-    class GDIRenderer : IRenderer
+    public class GDIRenderer : IRenderer
     {
         private System.Drawing.Bitmap _buffer;
         private Graphics _gfx;

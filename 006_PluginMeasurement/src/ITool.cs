@@ -32,6 +32,20 @@ namespace PluginMeasurement
         void RenderOverlay(IRenderer r, List<Point> points);
     }
 
+    /// <summary>
+    /// Marks the interfaces whose properties are measured values.
+    /// </summary>
+    public interface IMeasurand
+    {
+    }
+
+    /// <summary>
+    /// Marks values given in square units. Not a measurand itself: it has no values to list.
+    /// </summary>
+    public interface IAreaValue
+    {
+    }
+
     public interface IAreaMeasurand : IAreaValue, IMeasurand
     {
         float Area { get; }

@@ -36,7 +36,7 @@ namespace PluginMeasurement
         }
         public float distance(PointF p)
         {
-            return PluginMeasurement.Extensions.Distance(this.linePointIntersection(p.X, p.Y), p);
+            return global::PluginMeasurement.Extensions.Distance(this.linePointIntersection(p.X, p.Y), p);
         }
     }
 }

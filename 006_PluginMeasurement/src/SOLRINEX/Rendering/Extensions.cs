@@ -1,8 +1,9 @@
 using System;
 
 using System.Drawing;
+using UnitsNet.Units;
 
-namespace SOLRINEX.Rendering
+namespace PluginMeasurement
 {
     public static class Extensions
     {
@@ -19,6 +20,24 @@ namespace SOLRINEX.Rendering
             float x = a.X - b.X;
             float y = a.Y - b.Y;
             return (float)(Math.Sqrt(x * x + y * y));
+        }
+
+        public static Point Round(this PointF p)
+        {
+            return Point.Round(p);
+        }
+
+        /// <summary>
+        /// The unit's localized name (Unit_*), else its enum name.
+        /// </summary>
+        public static string ToFriendlyString(this LengthUnit unit)
+        {
+            return Localization.ResourceManager.GetString("Unit_" + unit, Localization.Culture) ?? unit.ToString();
+        }
+
+        public static bool IntersectsWith(this Rectangle rect, PointF p)
+        {
+            return rect.Contains(Point.Round(p));
         }
     }
 }

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-using FontDialog;
+using PluginMeasurement;
+using Rendering;
 
 namespace SOLRINEX.Rendering
 {

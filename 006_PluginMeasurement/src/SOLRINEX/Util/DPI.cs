@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
 
-namespace SOLRINEX.Util
+namespace Util
 {
     public class DPI
     {
