@@ -25,10 +25,10 @@ namespace Util
         {
             using(Graphics g = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero))
             {
-                IntPtr desktop = g.GetHdc();
-
-                int LogicalScreenHeight = NativeMethods.GetDeviceCaps(desktop, (int)(DeviceCap.LOGPIXELSY));
-                int LogicalScreenWidth = NativeMethods.GetDeviceCaps(desktop, (int)(DeviceCap.LOGPIXELSX));
+                // The screen's logical DPI, as GetDeviceCaps gives it for the desktop DC; read
+                // from the Graphics, since holding its HDC makes Mono's GDI+ refuse to dispose it.
+                int LogicalScreenHeight = (int)g.DpiY;
+                int LogicalScreenWidth = (int)g.DpiX;
 
                 DPI.DpiX = LogicalScreenWidth;
                 DPI.DpiY = LogicalScreenHeight;
