@@ -1,0 +1,40 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PluginInterface;
+using PluginMeasurement;
+using Xunit;
+
+namespace Tests
+{
+    public class HostTests
+    {
+        [Fact]
+        public void PluginLoadsWithLocalizedMenus()
+        {
+            using (var host = new HostDriver())
+            {
+                Assert.IsType<PluginMeasurement.PluginMeasurement>(PluginManager.EnabledPlugins.Single());
+                var tabs = host.Form.Controls.OfType<TabControl>().Single().TabPages.Cast<TabPage>().Select(t => t.Text);
+                Assert.Equal(new[] { "Measurement", "Configuration" }, tabs);
+                Assert.Equal("Measure Dialog", host.Find<Control>("Measured Values").Text);
+                Assert.Equal("Clear", host.Find<Control>("Delete Objects").Text);
+                Assert.True(host.Find<Control>("Line").Parent.Parent.Enabled);
+            }
+        }
+
+        [Fact]
+        public void LineIsMeasuredByTwoClicks()
+        {
+            using (var host = new HostDriver())
+            {
+                host.ClickMenu("Line");
+                host.Click(new PointF(100, 50));
+                host.Click(new PointF(400, 450));
+                var line = Assert.IsType<LineObject>(Measurement.Objects.Single());
+                Assert.Equal(500f / Measurement.Dpi, line.Length, 2);
+            }
+        }
+    }
+}
