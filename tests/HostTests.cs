@@ -36,5 +36,24 @@ namespace Tests
                 Assert.Equal(500f / Measurement.Dpi, line.Length, 2);
             }
         }
+
+        [Fact]
+        public void SettingsAreSavedOnCloseAndReadOnStart()
+        {
+            using (var host = new HostDriver())
+            {
+                Measurement.Config.AddConfiguration().Name = "Saved";
+                Measurement.Appearance.LineColor = Color.Blue;
+            }
+            Assert.True(File.Exists(Path.Combine(HostDriver.AppData, "measurement.xml")));
+            Assert.True(File.Exists(Path.Combine(HostDriver.AppData, "measurement_annotations.xml")));
+            using (var host = new HostDriver())
+            {
+                Assert.Contains(Measurement.Config.Configurations, c => c.Name == "Saved");
+                Assert.Equal(Color.Blue.ToArgb(), Measurement.Appearance.LineColor.ToArgb());
+                Measurement.Config.RemoveConfiguration(Measurement.Config.Configurations.Single(c => c.Name == "Saved"));
+                Measurement.Appearance.LineColor = Color.White;
+            }
+        }
     }
 }
