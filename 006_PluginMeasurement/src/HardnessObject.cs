@@ -48,6 +48,13 @@ namespace PluginMeasurement
 			AutoClose = true;
 		}
 
+		/// <summary>
+		/// BaseTool creates tool objects from the clicked points; the first is the centre.
+		/// </summary>
+		public HardnessObject(params PointF[] points) : this(points[0])
+		{
+		}
+
 		public HardnessObject() : base("Hardness", PointF.Empty, PointF.Empty, PointF.Empty, PointF.Empty, PointF.Empty, PointF.Empty, PointF.Empty, PointF.Empty)
 		{
 			AutoClose = true;
