@@ -522,12 +522,12 @@ namespace PluginMeasurement
 			{
 				// KeyValue 90 is Z and 89 is Y, so with Control held these act as Ctrl+Z and
 				// Ctrl+Y.
-				if (e.KeyValue == 90)
+				if ((int)e.KeyCode == 90)
 				{
 					Undo();
 					return;
 				}
-				else if (e.KeyValue == 89)
+				else if ((int)e.KeyCode == 89)
 				{
 					Redo();
 					return;
