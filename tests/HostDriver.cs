@@ -48,7 +48,7 @@ namespace Tests
         /// </summary>
         public void ClickMenu(string name)
         {
-            Raise(Find<Control>(name), "OnClick", EventArgs.Empty);
+            Raise(Find<CheckBox>(name), "OnClick", EventArgs.Empty);
         }
 
         public void Move(PointF dataPoint)
@@ -86,6 +86,36 @@ namespace Tests
             Raise(LiveView, "OnKeyDown", new KeyEventArgs(keyData));
             if (up)
                 Raise(LiveView, "OnKeyUp", new KeyEventArgs(keyData & Keys.Modifiers));
+        }
+
+        /// <summary>
+        /// Runs open(), which shows a modal dialog, and acts on that dialog once it is up; act
+        /// must close it.
+        /// </summary>
+        public static void Modal<T>(Action open, Action<T> act) where T : Form
+        {
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (dialog == null || !dialog.Visible)
+                    return;
+                Application.Idle -= idle;
+                act(dialog);
+            };
+            Application.Idle += idle;
+            open();
+            Application.Idle -= idle;
+        }
+
+        public static T Child<T>(Control parent, string name) where T : Control
+        {
+            return parent.Controls.Find(name, true).OfType<T>().First();
+        }
+
+        public static void Click(Control control)
+        {
+            Raise(control, "OnClick", EventArgs.Empty);
         }
 
         static void Raise(Control control, string method, EventArgs args)
