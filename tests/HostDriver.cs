@@ -108,6 +108,31 @@ namespace Tests
             Application.Idle -= idle;
         }
 
+        /// <summary>
+        /// Runs open(), which shows a file dialog, and answers it with the path; a message box
+        /// shown after it is answered with the button of that text.
+        /// </summary>
+        public static void FileDialog(Action open, string path, string messageBoxAnswer = null)
+        {
+            EventHandler idle = (s, e) =>
+            {
+                foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
+                {
+                    if (dialog.GetType().Name == "DialogForm" && path != null)
+                    {
+                        dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                        path = null;
+                        Click(dialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open"));
+                    }
+                    else if (dialog.GetType().Name.Contains("MessageBox"))
+                        Click(dialog.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == messageBoxAnswer));
+                }
+            };
+            Application.Idle += idle;
+            open();
+            Application.Idle -= idle;
+        }
+
         public static T Child<T>(Control parent, string name) where T : Control
         {
             return parent.Controls.Find(name, true).OfType<T>().First();
