@@ -48,7 +48,7 @@ namespace Tests
         /// </summary>
         public void ClickMenu(string name)
         {
-            Raise(Find<CheckBox>(name), "OnClick", EventArgs.Empty);
+            Raise(Find<ButtonBase>(name), "OnClick", EventArgs.Empty);
         }
 
         public void Move(PointF dataPoint)

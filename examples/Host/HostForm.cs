@@ -86,7 +86,7 @@ namespace Host
 
         private void AddHostButton(string text, Action action)
         {
-            var button = new Button { Text = text, AutoSize = true };
+            var button = new Button { Name = text, Text = text, AutoSize = true };
             button.Click += (s, e) => action();
             _hostBar.Controls.Add(button);
         }
