@@ -97,11 +97,25 @@ namespace Tests
         }
 
         [Fact]
-        public void ArrowAnnotationAndHardness()
+        public void AnnotationTextIsTypedIntoItsBox()
+        {
+            using (var host = new HostDriver())
+            {
+                host.ClickMenu("Annotation");
+                host.Click(new PointF(100, 100));
+                var obj = Assert.IsType<AnnotationObject>(Measurement.Objects.Single());
+                var box = host.LiveView.Controls.OfType<TextBox>().Single();
+                Assert.Equal("Please enter the annotation text. E.g., scale 1:1.", box.Text);
+                box.Text = "Scale 1:1";
+                Assert.Equal("Scale 1:1", obj.Annotation.Text);
+            }
+        }
+
+        [Fact]
+        public void ArrowAndHardness()
         {
             var arrow = Measure<ArrowObject>("Arrow", new PointF(100, 100), new PointF(200, 200));
             Assert.Equal(new PointF(200, 200), arrow.B);
-            Measure<AnnotationObject>("Annotation", new PointF(100, 100));
             var hardness = Measure<HardnessObject>("Hardness", new PointF(200, 200));
             Assert.Equal(new[] { 0.64f, 0.64f }, new[] { hardness.X, hardness.Y });
         }
