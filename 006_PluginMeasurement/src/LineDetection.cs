@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -10,6 +11,22 @@ namespace PluginMeasurement
     public static class LineDetection
     {
         const int MAX_LINES = 1024;
+
+        /// <summary>
+        /// Finds the straight line segments in a grey image of width x height bytes, at most
+        /// MAX_LINES, in pixel coordinates.
+        /// </summary>
+        public static unsafe List<Line> DetectLines(byte[] grey, int width, int height)
+        {
+            var lines = new Line[MAX_LINES];
+            int count = 0;
+            fixed (byte* src = grey)
+            fixed (Line* dest = lines)
+            {
+                NativeMethods.detect_lines_y800(src, width, height, (float*)dest, &count, MAX_LINES);
+            }
+            return new List<Line>(new System.ArraySegment<Line>(lines, 0, count));
+        }
 
         static class NativeMethods
         {

@@ -1083,6 +1083,10 @@ namespace PluginMeasurement
 			_mousePosition = e.Location;
 			_mousePositionValid = PointIsValid(_mousePosition);
 			UpdateCursor();
+			if (_snapToEdgeEnabled)
+			{
+				UpdateSnapToEdge();
+			}
 
 			ITool currentTool = ToolEnumerator.GetTool(this.SelectedToolType);
 			if (currentTool != null)
@@ -1126,6 +1130,44 @@ namespace PluginMeasurement
 				}
 
 				currentTool.MouseMove(e, _dropPoints);
+			}
+		}
+
+		/// <summary>
+		/// Looks for straight edges in the transformed image within the magnifier (256 data pixels
+		/// across) around the cursor and snaps to the nearest point on the nearest one;
+		/// _snapToEdgePoint is relative to _snapToEdgeOffset, or (-1,-1) when there is no edge.
+		/// </summary>
+		private void UpdateSnapToEdge()
+		{
+			lock (_snapToEdgeLock)
+			{
+				_DestCache = Context.GetTransformedImage();
+				PointF cursor = DataPointFromWindowPoint(_mousePosition);
+				Point center = cursor.Round();
+				var window = Rectangle.Intersect(new Rectangle(center.X - 128, center.Y - 128, 256, 256), new Rectangle(0, 0, _DestCache.Width, _DestCache.Height));
+				_snapToEdgeOffset = window.Location;
+				_snapToEdgePoint = new PointF(-1, -1);
+				if (window.Width <= 0 || window.Height <= 0)
+				{
+					return;
+				}
+				var grey = new byte[window.Width * window.Height];
+				for (int y = 0; y < window.Height; y++)
+				{
+					for (int x = 0; x < window.Width; x++)
+					{
+						int i = (window.Y + y) * _DestCache.Stride + (window.X + x) * 4;
+						grey[y * window.Width + x] = (byte)((_DestCache.Data[i] * 29 + _DestCache.Data[i + 1] * 150 + _DestCache.Data[i + 2] * 77) >> 8);
+					}
+				}
+				_snapToEdgeLines = LineDetection.DetectLines(grey, window.Width, window.Height);
+				var local = new PointF(cursor.X - window.X, cursor.Y - window.Y);
+				if (_snapToEdgeLines.Count > 0)
+				{
+					var nearest = _snapToEdgeLines.OrderBy(l => l.distance(local)).First();
+					_snapToEdgePoint = nearest.linePointIntersection(local.X, local.Y);
+				}
 			}
 		}
 

@@ -293,7 +293,14 @@ namespace Host
 
         public ImageDescriptor GetTransformedImage()
         {
-            throw new NotSupportedException();
+            using (var frame = TransformedFrame())
+            {
+                var bits = frame.LockBits(new Rectangle(Point.Empty, frame.Size), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+                var image = new ImageDescriptor { Width = frame.Width, Height = frame.Height, Stride = bits.Stride, Data = new byte[bits.Stride * frame.Height] };
+                System.Runtime.InteropServices.Marshal.Copy(bits.Scan0, image.Data, 0, image.Data.Length);
+                frame.UnlockBits(bits);
+                return image;
+            }
         }
 
         public IPlugin SetCapture(IPlugin plugin)
