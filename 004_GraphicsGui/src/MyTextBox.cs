@@ -59,6 +59,12 @@ namespace GraphicsGui
         public override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e); 
+            // Back removes the last character; letters, digits and space are typed.
+            var c = getChar(e);
+            if (e.KeyCode == Keys.Back && Text.Length > 0)
+                Text = Text.Substring(0, Text.Length - 1);
+            else if (char.IsLetterOrDigit(c) || c == ' ')
+                Text += c;
         }
 
         public override void OnMouseClick(MouseEventArgs e)
