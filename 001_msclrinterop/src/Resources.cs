@@ -1,0 +1,59 @@
+namespace BRARERIX.Graphics
+{
+    public partial class Texture2D
+    {
+        internal unsafe Texture2D(Renderer renderer, int width, int height, PixelFormat format, TextureFlags flags)
+            : base(renderer)
+        {
+            _texture = NativeMethods.graphics_create_texture(renderer.getInternal(), width, height, (calberio.PixelFormat)format, (int)flags);
+            if (_texture == null)
+            {
+                throw new System.Exception("Failed to create texture.");
+            }
+            _resource = (calberio.GraphicsResource*)_texture;
+        }
+    }
+
+    public partial class Shader
+    {
+        internal unsafe Shader(Renderer renderer, string filename)
+            : base(renderer)
+        {
+            _shader = NativeMethods.graphics_load_shader(renderer.getInternal(), filename);
+            if (_shader == null)
+            {
+                throw new System.Exception("Failed to load shader.");
+            }
+            _resource = (calberio.GraphicsResource*)_shader;
+        }
+
+        internal unsafe Shader(Renderer renderer, string source, int length)
+            : base(renderer)
+        {
+            _shader = NativeMethods.graphics_compile_shader(renderer.getInternal(), source, length);
+            if (_shader == null)
+            {
+                throw new System.Exception("Failed to compile shader.");
+            }
+            _resource = (calberio.GraphicsResource*)_shader;
+        }
+    }
+
+    public partial class ImageFont
+    {
+        internal unsafe ImageFont(Renderer renderer, string fontfamily, System.Drawing.FontStyle style, float size, int height)
+            : base(renderer)
+        {
+            _font = NativeMethods.graphics_create_font(renderer.getInternal(), fontfamily, (int)style, size);
+            if (_font == null)
+            {
+                throw new System.Exception("Failed to create font.");
+            }
+            _resource = (calberio.GraphicsResource*)_font;
+            _fontfamily = fontfamily;
+            _style = style;
+            _size = size;
+            _height = height;
+        }
+    }
+}
