@@ -11,6 +11,11 @@ namespace FilterLibNet
 	{
 		private unsafe brarerix.filter.filter_parameter_abs* _param;
 
+		internal unsafe AbsFilterParameter(brarerix.filter.filter_parameter_interface* p) : base(p)
+		{
+			_param = (brarerix.filter.filter_parameter_abs*)p;
+		}
+
 		public unsafe float Value
 		{
 			get

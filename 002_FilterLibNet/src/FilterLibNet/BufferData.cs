@@ -21,6 +21,11 @@ namespace FilterLibNet
 
 		private int _stride;
 
+		internal unsafe BufferData(brarerix.filter.buffer* buffer, AccesType accesType)
+		{
+			_buffer = buffer;
+		}
+
 		public unsafe byte* Ptr => _ptr;
 
 		public int Width => _width;

@@ -11,6 +11,11 @@ namespace FilterLibNet
 	{
 		private unsafe brarerix.filter.filter_parameter_buffer* _param;
 
+		internal unsafe BufferFilterParameter(brarerix.filter.filter_parameter_interface* p) : base(p)
+		{
+			_param = (brarerix.filter.filter_parameter_buffer*)p;
+		}
+
 		private Buffer _value;
 
 		public unsafe Buffer Value

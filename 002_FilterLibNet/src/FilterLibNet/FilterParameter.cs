@@ -13,6 +13,8 @@ namespace FilterLibNet
 			_baseParam = p;
 		}
 
+		public string Name { get; internal set; }
+
 		public unsafe ParameterType Type => (ParameterType)Module1.GetFilterParameterType(_baseParam);
 	}
 }

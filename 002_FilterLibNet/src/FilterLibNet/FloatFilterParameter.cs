@@ -11,6 +11,11 @@ namespace FilterLibNet
 	{
 		private unsafe brarerix.filter.dv* _param;
 
+		internal unsafe FloatFilterParameter(brarerix.filter.filter_parameter_interface* p) : base(p)
+		{
+			_param = (brarerix.filter.dv*)p;
+		}
+
 		public unsafe float Value
 		{
 			get

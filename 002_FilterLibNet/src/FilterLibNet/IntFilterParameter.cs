@@ -11,6 +11,11 @@ namespace FilterLibNet
 	{
 		private unsafe brarerix.filter.du* _param;
 
+		internal unsafe IntFilterParameter(brarerix.filter.filter_parameter_interface* p) : base(p)
+		{
+			_param = (brarerix.filter.du*)p;
+		}
+
 		public unsafe int Value
 		{
 			get

@@ -11,6 +11,11 @@ namespace FilterLibNet
 	{
 		private unsafe brarerix.filter.filter_parameter_range* _param;
 
+		internal unsafe RangeFilterParameter(brarerix.filter.filter_parameter_interface* p) : base(p)
+		{
+			_param = (brarerix.filter.filter_parameter_range*)p;
+		}
+
 		public unsafe int Value
 		{
 			get

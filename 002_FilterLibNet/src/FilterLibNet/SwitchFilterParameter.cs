@@ -11,6 +11,11 @@ namespace FilterLibNet
 	{
 		private unsafe brarerix.filter.filter_parameter_switch* _param;
 
+		internal unsafe SwitchFilterParameter(brarerix.filter.filter_parameter_interface* p) : base(p)
+		{
+			_param = (brarerix.filter.filter_parameter_switch*)p;
+		}
+
 		public unsafe bool Value
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
