@@ -24,12 +24,8 @@ namespace Tests
 
         static void Lines(HostDriver host)
         {
-            host.ClickMenu("Line");
-            host.Click(new PointF(100, 100));
-            host.Click(new PointF(300, 100));
-            host.ClickMenu("Line");
-            host.Click(new PointF(100, 200));
-            host.Click(new PointF(400, 200));
+            host.Measure("Line", new PointF(100, 100), new PointF(300, 100));
+            host.Measure("Line", new PointF(100, 200), new PointF(400, 200));
         }
 
         [Fact]
@@ -86,10 +82,7 @@ namespace Tests
             using (var host = new HostDriver())
             {
                 Lines(host);
-                host.ClickMenu("Angle");
-                host.Click(new PointF(300, 300));
-                host.Click(new PointF(100, 300));
-                host.Click(new PointF(100, 450));
+                host.Measure("Angle", new PointF(300, 300), new PointF(100, 300), new PointF(100, 450));
                 string xml = TempFile("objects.xml");
                 HostDriver.FileDialog(() => host.ClickMenu("Save Objects"), xml);
                 Assert.True(File.Exists(xml));

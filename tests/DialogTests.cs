@@ -63,9 +63,7 @@ namespace Tests
                 zoom.SelectedIndex = 1;
                 Assert.Equal(250f, Measurement.Dpi);
 
-                host.ClickMenu("Line");
-                host.Click(new PointF(100, 100));
-                host.Click(new PointF(350, 100));
+                host.Measure("Line", new PointF(100, 100), new PointF(350, 100));
                 var line = (LineObject)Measurement.Objects.Single();
                 Assert.Equal(1f, line.Length);
                 host.Find<ComboBox>("Unit of Measurement").SelectedItem = LengthUnit.Micrometer;
@@ -81,9 +79,7 @@ namespace Tests
         {
             using (var host = new HostDriver())
             {
-                host.ClickMenu("Line");
-                host.Click(new PointF(100, 100));
-                host.Click(new PointF(300, 100));
+                host.Measure("Line", new PointF(100, 100), new PointF(300, 100));
                 HostDriver.Modal<AppearanceDialog>(() => host.ClickMenu("Appearance"), dialog =>
                 {
                     HostDriver.Child<FontDialog.ColorComboBox>(dialog, "cboLineColor").SelectedColor = Color.Blue;

@@ -13,9 +13,7 @@ namespace Tests
     {
         static LineObject Line(HostDriver host, PointF a, PointF b)
         {
-            host.ClickMenu("Line");
-            host.Click(a);
-            host.Click(b);
+            host.Measure("Line", a, b);
             return (LineObject)Measurement.Objects.Last();
         }
 

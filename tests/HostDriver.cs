@@ -51,6 +51,16 @@ namespace Tests
             Raise(Find<ButtonBase>(name), "OnClick", EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Picks the tool by its button and clicks the points.
+        /// </summary>
+        public void Measure(string tool, params PointF[] clicks)
+        {
+            ClickMenu(tool);
+            foreach (var p in clicks)
+                Click(p);
+        }
+
         public void Move(PointF dataPoint)
         {
             PointF p = Form.WindowPointFromDataPoint(dataPoint);

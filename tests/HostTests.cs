@@ -29,9 +29,7 @@ namespace Tests
         {
             using (var host = new HostDriver())
             {
-                host.ClickMenu("Line");
-                host.Click(new PointF(100, 50));
-                host.Click(new PointF(400, 450));
+                host.Measure("Line", new PointF(100, 50), new PointF(400, 450));
                 var line = Assert.IsType<LineObject>(Measurement.Objects.Single());
                 Assert.Equal(500f / Measurement.Dpi, line.Length, 2);
             }

@@ -16,9 +16,7 @@ namespace Tests
         {
             using (var host = new HostDriver())
             {
-                host.ClickMenu(button);
-                foreach (var p in clicks)
-                    host.Click(p);
+                host.Measure(button, clicks);
                 var obj = Assert.IsType<T>(Measurement.Objects.Single());
                 Assert.Contains(obj, Measurement.SelectedObjects);
                 return obj;
@@ -29,9 +27,7 @@ namespace Tests
         {
             using (var host = new HostDriver())
             {
-                host.ClickMenu(button);
-                foreach (var p in clicks)
-                    host.Click(p);
+                host.Measure(button, clicks);
                 Assert.Empty(Measurement.Objects);
                 host.Click(clicks.Last(), MouseButtons.Right);
                 return Assert.IsType<T>(Measurement.Objects.Single());

@@ -39,9 +39,7 @@ namespace Tests
             using (var host = new HostDriver())
             using (var frame = host.Form.SnapImage())
             {
-                host.ClickMenu("Line");
-                host.Click(new PointF(100, 100));
-                host.Click(new PointF(500, 100));
+                host.Measure("Line", new PointF(100, 100), new PointF(500, 100));
                 using (var withText = Snapshot(host))
                 {
                     Assert.Equal(frame.Size, withText.Size);
@@ -81,9 +79,7 @@ namespace Tests
         {
             using (var host = new HostDriver())
             {
-                host.ClickMenu("Line");
-                host.Click(new PointF(100, 50));
-                host.Click(new PointF(400, 50));
+                host.Measure("Line", new PointF(100, 50), new PointF(400, 50));
                 var line = (LineObject)Measurement.Objects.Single();
 
                 host.ClickMenu("Rotate right");
@@ -105,9 +101,7 @@ namespace Tests
         {
             using (var host = new HostDriver())
             {
-                host.ClickMenu("Line");
-                host.Click(new PointF(100, 50));
-                host.Click(new PointF(400, 50));
+                host.Measure("Line", new PointF(100, 50), new PointF(400, 50));
                 host.Form.Device.ChangeProperty(ImageSource.PropertyID.OVERLAY_RELEASE_RELATIVE);
                 var line = (LineObject)Measurement.Objects.Single();
                 Assert.Equal(new PointF(100, 50), line.A);
