@@ -76,14 +76,6 @@ namespace Host
             _timer.Start();
         }
 
-        /// <summary>
-        /// Gives the item's control, so that containers can take in items made by this host.
-        /// </summary>
-        internal static Control ControlOf(IMenuBaseItem item)
-        {
-            return (Control)item.GetType().GetProperty("Control").GetValue(item, null);
-        }
-
         private void AddHostButton(string text, Action action)
         {
             var button = new Button { Name = text, Text = text, AutoSize = true };
@@ -244,7 +236,7 @@ namespace Host
 
         private T AddMenuItem<T>(string tabName, T item) where T : IMenuBaseItem
         {
-            TabPanel(tabName).Controls.Add(ControlOf(item));
+            TabPanel(tabName).Controls.Add(((IControlItem)item).View);
             return item;
         }
 

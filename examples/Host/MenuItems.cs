@@ -6,9 +6,17 @@ using PluginInterface;
 namespace Host
 {
     /// <summary>
+    /// A menu item shown by a WinForms control.
+    /// </summary>
+    interface IControlItem
+    {
+        Control View { get; }
+    }
+
+    /// <summary>
     /// Menu items of the plug-in contract on plain WinForms controls.
     /// </summary>
-    class MenuItem<T> : IMenuBaseItem where T : Control
+    class MenuItem<T> : IMenuBaseItem, IControlItem where T : Control
     {
         public MenuItem(T control, string name)
         {
@@ -18,6 +26,7 @@ namespace Host
         }
 
         public T Control { get; private set; }
+        public Control View { get { return Control; } }
         public bool Enabled { get { return Control.Enabled; } set { Control.Enabled = value; } }
         public string Text { get { return Control.Text; } set { Control.Text = value; } }
         public string Name { get { return Control.Name; } set { Control.Name = value; } }
@@ -97,7 +106,7 @@ namespace Host
 
         public void AddItem(IMenuBaseItem item)
         {
-            Control.Controls.Add(HostForm.ControlOf(item));
+            Control.Controls.Add(((IControlItem)item).View);
         }
 
         public void AddItems(IMenuBaseItem[] items)
@@ -107,7 +116,7 @@ namespace Host
 
         public void RemoveItem(IMenuBaseItem item)
         {
-            Control.Controls.Remove(HostForm.ControlOf(item));
+            Control.Controls.Remove(((IControlItem)item).View);
         }
 
         public void ClearItems()
