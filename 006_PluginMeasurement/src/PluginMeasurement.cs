@@ -431,10 +431,10 @@ namespace PluginMeasurement
 						// DPI.
 						return Measurement.Config.SelectedConfiguration.DotsPerUnit / (float)Length.From(1, Measurement.Config.SelectedConfiguration.Unit).As(LengthUnit.Inch);
 					}
-				else
-				{
-					return Measurement.Config.SelectedConfiguration.DotsPerUnit;
-				}
+					else
+					{
+						return Measurement.Config.SelectedConfiguration.DotsPerUnit;
+					}
 				}
 				return 0; 
 			} }
