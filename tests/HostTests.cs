@@ -25,6 +25,22 @@ namespace Tests
         }
 
         [Fact]
+        public void PreloadFiltersSeeEachNewPlugin()
+        {
+            var seen = new System.Collections.Generic.List<IPlugin>();
+            PluginManager.PreloadFilters[typeof(Plugin)] = seen.Add;
+            try
+            {
+                using (var host = new HostDriver())
+                    Assert.Equal(PluginManager.EnabledPlugins, seen);
+            }
+            finally
+            {
+                PluginManager.PreloadFilters.Clear();
+            }
+        }
+
+        [Fact]
         public void LineIsMeasuredByTwoClicks()
         {
             using (var host = new HostDriver())
