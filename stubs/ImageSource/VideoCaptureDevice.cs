@@ -60,11 +60,6 @@ namespace ImageSource
             get { return Frame.Size; }
         }
 
-        public void StartLive()
-        {
-            LiveStarted?.Invoke( this, EventArgs.Empty );
-        }
-
         /// <summary>
         /// Raises PropertyBeforeChange and PropertyChanged for the property.
         /// </summary>
