@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
 
 namespace Util
 {
@@ -34,21 +33,6 @@ namespace Util
                 DPI.DpiY = LogicalScreenHeight;
                 DPI.ScalingFactor = LogicalScreenWidth / 96f;
             }
-        }
-
-        /// <summary>
-        /// Index values passed to GetDeviceCaps.
-        /// </summary>
-        private enum DeviceCap
-        {
-            LOGPIXELSX = 88,
-            LOGPIXELSY = 90,
-        }
-
-        private static class NativeMethods
-        {
-            [DllImport("gdi32.dll", CharSet = CharSet.Auto, SetLastError = true, ExactSpelling = true)]
-            public static extern int GetDeviceCaps(IntPtr hDC, int nIndex);
         }
     }
 }
