@@ -62,6 +62,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TableScrollsAndKeepsASelectionMadeOnTheImage()
+        {
+            using (var host = new HostDriver())
+            {
+                Lines(host);
+                host.Measure("Rectangle", new PointF(100, 300), new PointF(300, 400));
+                host.Measure("Circle", new PointF(400, 300), new PointF(500, 300));
+                host.ClickMenu("Measured Values");
+                var view = Application.OpenForms.OfType<DataView>().Single();
+                Application.DoEvents();
+                Assert.True(view.DataGrid.Controls.OfType<VScrollBar>().Single().Visible);
+
+                host.Click(new PointF(200, 100));
+                host.Key(Keys.ControlKey | Keys.Control, up: false);
+                host.Click(new PointF(200, 200));
+                host.Key(Keys.ControlKey);
+                Assert.Equal(2, Measurement.SelectedObjects.Count);
+                view.Close();
+            }
+        }
+
+        [Fact]
         public void ExportCsv()
         {
             using (var host = new HostDriver())

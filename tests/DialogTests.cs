@@ -66,8 +66,10 @@ namespace Tests
                 host.Measure("Line", new PointF(100, 100), new PointF(350, 100));
                 var line = (LineObject)Measurement.Objects.Single();
                 Assert.Equal(1f, line.Length);
+                Assert.StartsWith("Length: 1 Millimeter", line.ToString());
                 host.Find<ComboBox>("Unit of Measurement").SelectedItem = LengthUnit.Micrometer;
                 Assert.Equal(1000f, line.Length);
+                Assert.StartsWith("Length: 1000 Micrometer", line.ToString());
 
                 Measurement.Config.NegativeAngles = false;
                 Measurement.Config.RemoveConfiguration(lab);

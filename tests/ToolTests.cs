@@ -93,6 +93,18 @@ namespace Tests
         }
 
         [Fact]
+        public void DrawnBackwardsOrWithARepeatedPoint()
+        {
+            var arc = Measure<Arc3PointObject>("3-Point-Arc", new PointF(220, 240), new PointF(300, 320), new PointF(380, 240));
+            Assert.Equal(new[] { 180f, 2.51f }, new[] { arc.Angle, arc.Length });
+            var circle3 = Measure<Circle3PointObject>("3-Point-Circle", new PointF(100, 100), new PointF(200, 150), new PointF(100, 100));
+            Assert.Equal(0f, circle3.Diameter);
+            var rectangle = Measure<RectangleObject>("Rectangle", new PointF(400, 300), new PointF(200, 150));
+            Assert.Equal(new[] { 2f, 1.5f }, new[] { rectangle.Width, rectangle.Height });
+            Assert.Contains("Width: 2 Millimeter Height: 1.5 Millimeter", rectangle.ToString());
+        }
+
+        [Fact]
         public void AnnotationTextIsTypedIntoItsBox()
         {
             using (var host = new HostDriver())

@@ -58,8 +58,9 @@ namespace PluginMeasurement
                 float dx = renderP0.X - renderPosition.X;
                 float dy = renderP0.Y - renderPosition.Y;
                 float radius = (float)Math.Sqrt(dx * dx + dy * dy);
-                // If P1 is not inside the sweep from P0 to P2, P1 and P2 are swapped and the test
-                // is run again; at most three passes are made.
+                // If P1 is not inside the clockwise sweep from P0 to P2, the sweep is reversed (the
+                // ends swapped), so the arc runs from P0 through P1 to P2; at most three passes are
+                // made.
                 for (int j = 0; j <= 2; j++)
                 {
                     angleA = 0;
@@ -74,9 +75,9 @@ namespace PluginMeasurement
                     // P0.
                     if (!(angleA < angleE) || !(angleE > angleS))
                         break;
-                    renderP0 = Measurement.RenderPointFromDataPoint(P0);
-                    renderP1 = Measurement.RenderPointFromDataPoint(P2);
-                    renderP2 = Measurement.RenderPointFromDataPoint(P1);
+                    renderP0 = Measurement.RenderPointFromDataPoint(P2);
+                    renderP1 = Measurement.RenderPointFromDataPoint(P1);
+                    renderP2 = Measurement.RenderPointFromDataPoint(P0);
                 }
 
                 _angle = angleS - angleA;
@@ -91,7 +92,7 @@ namespace PluginMeasurement
         /// and an angle of 90 give 2π·100/10·0.25 ≈ 15.71.
         /// </summary>
         public float Length { get { return Measurement.Round(2 * (float)Math.PI * _radius / Measurement.Dpi * (_angle / 360)); } }
-        public float Angle { get { return _angle; } }
+        public float Angle { get { return Measurement.Round(_angle); } }
         public float Radius { get { return Measurement.Round((_radius / Measurement.Dpi)); } }
 
         public override bool checkMouseOver(float x, float y, bool pickLine)
@@ -210,9 +211,9 @@ namespace PluginMeasurement
             // Solve for t1 and t2
             float denominator = (dy12 * dx34 - dx12 * dy34);
             float t1 = ((p1.X - p3.X) * dy34 + (p3.Y - p1.Y) * dx34) / denominator;
-            // Parallel lines give a zero denominator, which makes t1 infinite and means there is
-            // no intersection.
-            if (float.IsInfinity(t1))
+            // Parallel lines (or a side with no length, when a point repeats) give a zero
+            // denominator, which means there is no intersection.
+            if (denominator == 0f)
             {
                 lines_intersect = false;
                 segments_intersect = false;
@@ -328,9 +329,9 @@ namespace PluginMeasurement
 
                 if (!(angleA < angleE) || !(angleE > angleS))
                     break;
-                renderP0 = Measurement.RenderPointFromDataPoint(P0);
-                renderP1 = Measurement.RenderPointFromDataPoint(P2);
-                renderP2 = Measurement.RenderPointFromDataPoint(P1);
+                renderP0 = Measurement.RenderPointFromDataPoint(P2);
+                renderP1 = Measurement.RenderPointFromDataPoint(P1);
+                renderP2 = Measurement.RenderPointFromDataPoint(P0);
             }
 
             dx = angleS - angleA;

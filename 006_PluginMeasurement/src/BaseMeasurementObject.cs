@@ -689,6 +689,12 @@ namespace PluginMeasurement
 
 		protected void OnPropertyChanged(string propertyName) 
 			=> OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+
+		/// <summary>
+		/// Tells the label and the table that the values changed with the scale (unit, zoom or
+		/// calibration).
+		/// </summary>
+		public void NotifyValueChanged() => OnPropertyChanged(@"ValueChanged");
 		
 		protected virtual void Dispose(bool disposing)
 		{
@@ -749,7 +755,7 @@ namespace PluginMeasurement
 							{
 								// Area measurands get a squared unit suffix, for example "Area: 12
 								// mm²".
-								_text += $"{mp.Name}: {mp.GetValue(this)} {unit}{(typeof(IAreaValue).IsAssignableFrom(type) ? "²" : string.Empty)}";
+								_text += $"{mp.Name}: {mp.GetValue(this)} {unit}{(typeof(IAreaValue).IsAssignableFrom(type) ? "²" : string.Empty)} ";
 							}
 							cnt++;
 						}

@@ -244,9 +244,9 @@ namespace PluginMeasurement
 
             float denominator = (dy12 * dx34 - dx12 * dy34);
             float t1 = ((p1.X - p3.X) * dy34 + (p3.Y - p1.Y) * dx34) / denominator;
-            // A zero denominator means the lines are parallel and t1 is infinite. In that case
-            // every point output is NaN and both flags are false.
-            if (float.IsInfinity(t1))
+            // A zero denominator means the lines are parallel (or a side has no length, when a
+            // point repeats). In that case every point output is NaN and both flags are false.
+            if (denominator == 0f)
             {
                 lines_intersect = false;
                 segments_intersect = false;

@@ -146,8 +146,8 @@ namespace PluginMeasurement
             dataGridView1.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             dataGridView1.MultiSelect = false;
 
-            // Also fires when UpdateSelection selects a row in code, so listeners are notified
-            // then too.
+            // Also fires when UpdateSelection selects a row in code; the row's object is then
+            // already selected, which listeners can tell.
             dataGridView1.SelectionChanged += (s, e) => { OnSelectedObjectChanged(); };
             dataGridView1.KeyDown += (s, e) =>
             {
@@ -266,7 +266,6 @@ namespace PluginMeasurement
             // Without this the grid would add its own columns for every view-model property
             // besides the designer columns bound by DataPropertyName.
             this.dataGridView1.AutoGenerateColumns = false;
-            this.dataGridView1.AutoSize = true;
             this.dataGridView1.DataSource = bindingSource1;
         }
 

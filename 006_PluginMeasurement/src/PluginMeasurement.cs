@@ -604,6 +604,7 @@ namespace PluginMeasurement
 		private void _cboZoom_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			Measurement.Config.SelectedConfiguration.SelectedZoomFactor = Measurement.Config.SelectedConfiguration.ZoomValues[_cboZoom.SelectedIndex];
+			UpdateObjectValues();
 		}
 
 		private void _cboConfigurations_SelectedIndexChanged(object sender, EventArgs e)
@@ -939,7 +940,7 @@ namespace PluginMeasurement
 							// value.
 							Measurement.Config.SelectedConfiguration.DotsPerUnit = _calibrationObject.Length / _lastCalibLength; 
 							_cboMeasurementUnit.SelectedIndex = _cboMeasurementUnit.Items.OfType<LengthUnit>().ToList().FindIndex(u => u == Measurement.Config.SelectedConfiguration.Unit);
-
+							UpdateObjectValues();
 						}
 						// The temporary calibration line never stays among the measurement
 						// objects.
@@ -1666,6 +1667,10 @@ namespace PluginMeasurement
 
 				_dataView.SelectedObjectChanged += (s, a) =>
 				{
+					// A row selected in code (UpdateSelection) belongs to an object that is already
+					// selected: that keeps the whole selection.
+					if (Measurement.SelectedObjects.Any(obj => obj.ID == _dataView.SelectedObjectID))
+						return;
 					// Set so that the selection change raised next is not pushed back into the
 					// data view that caused it. Measurement_SelectedObjectsChanged clears the
 					// flag.
@@ -1853,7 +1858,16 @@ namespace PluginMeasurement
 			Measurement.Config.SelectedConfiguration.DotsPerUnit = dpu * (float)(1f / factor);
 			Measurement.Config.SelectedConfiguration.Unit = unit;
 
+			UpdateObjectValues();
 			UpdateDataViewWindow();
+		}
+
+		/// <summary>
+		/// Refreshes every object's label and table values after the scale changed.
+		/// </summary>
+		private void UpdateObjectValues()
+		{
+			Measurement.Objects.ForEach(obj => obj.NotifyValueChanged());
 		}
 
 		#region MEMBERS

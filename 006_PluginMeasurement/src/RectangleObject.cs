@@ -39,19 +39,19 @@ namespace PluginMeasurement
         }
 
         /// <summary>
-        /// Signed value: negative when the second corner lies left of the first.
+        /// A length: the same whether the second corner lies left or right of the first.
         /// </summary>
         public float Width
         {
-            get { return Measurement.Round((_vertices[1].X - _vertices[0].X) / Measurement.Dpi); }
+            get { return Measurement.Round(Math.Abs(_vertices[1].X - _vertices[0].X) / Measurement.Dpi); }
         }
 
         /// <summary>
-        /// Signed value: negative when the rectangle was dragged upward.
+        /// A length: the same whether the rectangle was dragged upward or downward.
         /// </summary>
         public float Height
         {
-            get { return Measurement.Round((_vertices[2].Y - _vertices[1].Y) / Measurement.Dpi); }
+            get { return Measurement.Round(Math.Abs(_vertices[2].Y - _vertices[1].Y) / Measurement.Dpi); }
         }
 
         public float Area
