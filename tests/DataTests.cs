@@ -106,7 +106,16 @@ namespace Tests
                 Lines(host);
                 host.Measure("Angle", new PointF(300, 300), new PointF(100, 300), new PointF(100, 450));
                 string xml = TempFile("objects.xml");
-                HostDriver.FileDialog(() => host.ClickMenu("Save Objects"), xml);
+                var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                try
+                {
+                    HostDriver.FileDialog(() => host.ClickMenu("Save Objects"), xml);
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                }
                 Assert.True(File.Exists(xml));
 
                 host.ClickMenu("Delete Objects");
@@ -115,6 +124,7 @@ namespace Tests
                 Assert.Equal(new[] { typeof(LineObject), typeof(LineObject), typeof(AngularObject) }, Measurement.Objects.Select(o => o.GetType()));
                 Assert.Equal(3f, ((LineObject)Measurement.Objects[1]).Length);
                 Assert.Equal(90f, ((AngularObject)Measurement.Objects[2]).Angle);
+                Assert.NotEqual(Color.Red.ToArgb(), Measurement.Objects[2].Annotation.BorderColor.ToArgb());
             }
         }
     }

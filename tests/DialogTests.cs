@@ -43,6 +43,8 @@ namespace Tests
             {
                 HostDriver.Modal<Configuration.ConfigurationDialog>(() => host.ClickMenu("Configuration"), dialog =>
                 {
+                    HostDriver.Click(HostDriver.Child<Button>(dialog, "cmdRemoveZoom"));
+                    Assert.Single(Measurement.Config.SelectedConfiguration.ZoomValues);
                     HostDriver.Click(HostDriver.Child<Button>(dialog, "cmdNew"));
                     HostDriver.Child<TextBox>(dialog, "txtName").Text = "Lab";
                     HostDriver.Click(HostDriver.Child<Button>(dialog, "cmdAddZoom"));
@@ -82,8 +84,11 @@ namespace Tests
             using (var host = new HostDriver())
             {
                 host.Measure("Line", new PointF(100, 100), new PointF(300, 100));
+                Measurement.Appearance.LineWidth = 3;
                 HostDriver.Modal<AppearanceDialog>(() => host.ClickMenu("Appearance"), dialog =>
                 {
+                    Assert.Equal(3, HostDriver.Child<FontDialog.LineWidthComboBox>(dialog, "cboLineWidth").LineWidth);
+                    Assert.True(HostDriver.Child<Control>(dialog, "annotationConfig").Bottom <= HostDriver.Child<Button>(dialog, "cmdOK").Top);
                     HostDriver.Child<FontDialog.ColorComboBox>(dialog, "cboLineColor").SelectedColor = Color.Blue;
                     HostDriver.Child<FontDialog.LineWidthComboBox>(dialog, "cboLineWidth").SelectedItem = 4;
                     HostDriver.Child<FontDialog.ColorComboBox>(dialog, "cboTextColor").SelectedColor = Color.Red;

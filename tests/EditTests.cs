@@ -60,6 +60,11 @@ namespace Tests
                 Line(host, new PointF(100, 400), new PointF(300, 400));
 
                 host.ClickMenu("Eraser");
+                var second = Measurement.Objects[1];
+                second.LineColor = Color.Blue;
+                host.Move(new PointF(200, 200));
+                host.LiveView.Refresh();
+                Assert.Equal(Color.Blue, second.LineColor);
                 host.Click(new PointF(200, 100));
                 Assert.DoesNotContain(first, Measurement.Objects);
                 Assert.Equal(3, Measurement.Objects.Count);

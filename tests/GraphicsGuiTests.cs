@@ -98,6 +98,12 @@ namespace Tests
             foreach (var key in new[] { Keys.C, Keys.D1 | Keys.Shift, Keys.Back, Keys.X | Keys.Shift })
                 keyDown.Invoke(_view, new object[] { new KeyEventArgs(key) });
             Assert.Equal("abcX", box.Text);
+
+            MyGui.OnMouseMove(null, At(250, 150));
+            MyGui.OnMouseDown(null, At(250, 150, MouseButtons.Left));
+            MyGui.OnMouseUp(null, At(250, 150, MouseButtons.Left));
+            keyDown.Invoke(_view, new object[] { new KeyEventArgs(Keys.C) });
+            Assert.Equal("abcX", box.Text);
         }
 
         [Fact]

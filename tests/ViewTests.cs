@@ -57,6 +57,9 @@ namespace Tests
                 host.Find<CheckBox>("Overlay").Checked = false;
                 using (var none = Snapshot(host))
                     Assert.Equal(0, Differences(frame, none));
+                var controller = (IMeasurementController)PluginManager.EnabledPlugins.Single();
+                controller.OverlayVisible = true;
+                Assert.True(controller.OverlayVisible);
             }
         }
 

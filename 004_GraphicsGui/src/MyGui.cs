@@ -311,12 +311,13 @@ namespace GraphicsGui
             }
             else
             {
-                // Reached when the press began over no gadget. Focus is cleared on the gadget but
-                // _focusGadget is kept, so keyboard input still goes to it.
+                // Reached when the press began over no gadget. The focused gadget loses the focus
+                // and no longer takes keyboard input.
                 if (_focusGadget != null)
                 {
                     _focusGadget.Focus = false;
                     _focusGadget.OnLostFocus(EventArgs.Empty);
+                    _focusGadget = null;
                 }
             }
         }

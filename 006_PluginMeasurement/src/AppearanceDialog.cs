@@ -27,6 +27,8 @@ namespace PluginMeasurement
             CancelButton = cmdCancel;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = false;
+            AutoScaleDimensions = new SizeF(6F, 13F);
+            AutoScaleMode = AutoScaleMode.Font;
             ClientSize = new Size(464, 498);
             Name = "AppearanceDialog";
             Text = "Appearance";

@@ -593,9 +593,9 @@ namespace PluginMeasurement
 			try
 			{
 				var st = str.Split('/');
-				// The coordinates are parsed with the current culture, so the decimal separator
-				// must match the culture.
-				return new PointF(Convert.ToSingle(st[0]), Convert.ToSingle(st[1]));
+				// The coordinates are written and parsed invariantly, so a file reads the same
+				// under every culture.
+				return new PointF(System.Xml.XmlConvert.ToSingle(st[0]), System.Xml.XmlConvert.ToSingle(st[1]));
 			}
 			catch (Exception ex)
 			{

@@ -12,7 +12,7 @@ namespace PluginMeasurement
         /// </summary>
         private Color _lineColor = Color.White;
         private Color _edgeColor = Color.Green;
-        private int _lineWidth = 0;
+        private int _lineWidth = 2;
 
         public ObjectAppearanceCtrl()
         {
@@ -26,11 +26,10 @@ namespace PluginMeasurement
 
         private void ObjectAppearanceCtrl_Load(object sender, EventArgs e)
         {
-            // Colours set before Load survive, because they are stored in the fields. A LineWidth
-            // set before Load is replaced by 2.
+            // Values set before Load survive, because they are stored in the fields.
             this.LineColor = _lineColor;
             this.EdgeColor = _edgeColor;
-            this.LineWidth = 2;
+            this.LineWidth = _lineWidth;
         }
 
         #region Properties

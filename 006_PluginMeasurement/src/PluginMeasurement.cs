@@ -1256,16 +1256,18 @@ namespace PluginMeasurement
 				{
 					if (_mouseOverObj != null)
 					{
-						// The object is drawn in red while it is under the eraser. The colours are
-						// then set to fixed green/white/red values rather than read back from the
-						// object.
+						// The object is drawn in red while it is under the eraser; its own colours
+						// are put back afterwards.
+						var edgeColor = _mouseOverObj.EdgeColor;
+						var lineColor = _mouseOverObj.LineColor;
+						var edgeOverColor = _mouseOverObj.EdgeOverColor;
 						_mouseOverObj.EdgeColor = System.Drawing.Color.Red;
 						_mouseOverObj.LineColor = System.Drawing.Color.Red;
 						_mouseOverObj.EdgeOverColor = System.Drawing.Color.Red;
 						_mouseOverObj.RenderOverlay(e.Renderer);
-						_mouseOverObj.EdgeColor = System.Drawing.Color.Green;
-						_mouseOverObj.LineColor = System.Drawing.Color.White;
-						_mouseOverObj.EdgeOverColor = System.Drawing.Color.Red;
+						_mouseOverObj.EdgeColor = edgeColor;
+						_mouseOverObj.LineColor = lineColor;
+						_mouseOverObj.EdgeOverColor = edgeOverColor;
 					}
 				}
 				else if (_dropPoints.Count > 0)
@@ -1447,7 +1449,7 @@ namespace PluginMeasurement
 			set
 			{
 				_showOverlay = value;
-				_annotationsVisible = false;
+				_annotationsVisible = value;
 			}
 		}
 

@@ -111,22 +111,22 @@ namespace PluginMeasurement
             writer.WriteElementString("Identifier", Name);
             writer.WriteElementString("LineColor", LineColor.ToArgb().ToString());
             writer.WriteElementString("EdgeColor", EdgeColor.ToArgb().ToString());
-            writer.WriteElementString("LineWidth", LineWidth.ToString());
-            writer.WriteElementString("BorderColor", Annotation.BorderColor.ToArgb().ToString());
+            writer.WriteElementString("LineWidth", XmlConvert.ToString(LineWidth));
+            writer.WriteElementString("BorderColor", AnnotationBorder.ToArgb().ToString());
             writer.WriteElementString("BackColor", Annotation.BackColor.ToArgb().ToString());
             writer.WriteElementString("Color", Annotation.Color.ToArgb().ToString());
             writer.WriteElementString("FontName", Annotation.Font.Name.ToString());
-            writer.WriteElementString("FontSize", Annotation.Font.Size.ToString());
+            writer.WriteElementString("FontSize", XmlConvert.ToString(Annotation.Font.Size));
             // The label position is saved as a fraction of the data size, so a reload at a
             // different size keeps it in place.
             PointF annoPoint = new PointF((float)Annotation.Location.X / (float)Measurement.DataSize.Width, (float)Annotation.Location.Y / (float)Measurement.DataSize.Height);
-            writer.WriteElementString("Annotation", annoPoint.X + "/" + annoPoint.Y);
+            writer.WriteElementString("Annotation", XmlConvert.ToString(annoPoint.X) + "/" + XmlConvert.ToString(annoPoint.Y));
             // Overwrites _relativeVertices with the current geometry as a side effect.
             StoreRelativeLocation(Measurement.DataSize);
 
             foreach (var v in _relativeVertices)
             {
-                writer.WriteElementString("Point", v.X + "/" + v.Y);
+                writer.WriteElementString("Point", XmlConvert.ToString(v.X) + "/" + XmlConvert.ToString(v.Y));
             }
         }
 
@@ -139,12 +139,12 @@ namespace PluginMeasurement
             Name = reader.ReadElementString();
             LineColor = Color.FromArgb(Convert.ToInt32(reader.ReadElementString()));
             EdgeColor = Color.FromArgb(Convert.ToInt32(reader.ReadElementString()));
-            LineWidth = Convert.ToSingle(reader.ReadElementString());
-            Annotation.BorderColor = Color.FromArgb(Convert.ToInt32(reader.ReadElementString()));
+            LineWidth = XmlConvert.ToSingle(reader.ReadElementString());
+            Annotation.BorderColor = AnnotationBorder = Color.FromArgb(Convert.ToInt32(reader.ReadElementString()));
             Annotation.BackColor = Color.FromArgb(Convert.ToInt32(reader.ReadElementString()));
             Annotation.Color = Color.FromArgb(Convert.ToInt32(reader.ReadElementString()));
             string fontName = reader.ReadElementString();
-            float fontSize = Convert.ToSingle(reader.ReadElementString());
+            float fontSize = XmlConvert.ToSingle(reader.ReadElementString());
             Annotation.Font = new Font(fontName, fontSize);
             _relativeVertices = new List<PointF>();
             PointF annoPoint = BaseMeasurementObject.PointFFromString(reader.ReadElementString());

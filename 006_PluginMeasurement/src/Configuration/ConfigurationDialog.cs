@@ -80,7 +80,8 @@ namespace Configuration
                 SelectedConfig.AddZoomFactor(zoom);
                 RefreshZooms(zoom);
             };
-            cmdRemoveZoom.Click += (s, e) => { SelectedConfig.RemoveZoomFactor(SelectedZoom); RefreshZooms(SelectedConfig.SelectedZoomFactor); };
+            // A set keeps at least one zoom level (Mono lets a focused, disabled button be pressed).
+            cmdRemoveZoom.Click += (s, e) => { if (SelectedConfig.ZoomValues.Count > 1) SelectedConfig.RemoveZoomFactor(SelectedZoom); RefreshZooms(SelectedConfig.SelectedZoomFactor); };
             txtPixelPerUnit.TextChanged += (s, e) =>
             {
                 float value;
