@@ -25,6 +25,17 @@ namespace Tests
         }
 
         [Fact]
+        public void KeysGoToTheLiveViewAfterAMenuButton()
+        {
+            using (var host = new HostDriver())
+            {
+                host.Find<ButtonBase>("Line").Focus();
+                host.ClickMenu("Line");
+                Assert.True(host.LiveView.Focused);
+            }
+        }
+
+        [Fact]
         public void PreloadFiltersSeeEachNewPlugin()
         {
             var seen = new System.Collections.Generic.List<IPlugin>();

@@ -80,7 +80,18 @@ namespace Tests
         [Fact]
         public void ObjectsFollowRotationAndFlips()
         {
-            using (var host = new HostDriver())
+            // A black bar under the line, off every axis of symmetry, shows where the frame went.
+            string image = Path.Combine(Path.GetTempPath(), "measurement-bar.png");
+            using (var bar = new Bitmap(640, 480))
+            {
+                using (var g = Graphics.FromImage(bar))
+                {
+                    g.Clear(Color.White);
+                    g.FillRectangle(Brushes.Black, 80, 40, 340, 20);
+                }
+                bar.Save(image);
+            }
+            using (var host = new HostDriver(image))
             {
                 host.Measure("Line", new PointF(100, 50), new PointF(400, 50));
                 var line = (LineObject)Measurement.Objects.Single();
@@ -96,6 +107,14 @@ namespace Tests
                 host.ClickMenu("Rotate left");
                 Assert.Equal(3f, line.Length);
                 Assert.Equal(new Size(640, 480), Measurement.DataSize);
+
+                foreach (var step in new[] { "Flip H", "Rotate right", "Flip V", "Rotate left", "Rotate left", "Flip H", "Rotate right" })
+                {
+                    host.ClickMenu(step);
+                    using (var frame = host.Form.SnapImage())
+                        foreach (var p in new[] { line.A, line.B })
+                            Assert.Equal(Color.Black.ToArgb(), frame.GetPixel((int)p.X, (int)p.Y).ToArgb());
+                }
             }
         }
 

@@ -688,8 +688,9 @@ namespace PluginMeasurement
 				{
 					// Adding 360 keeps the difference non-negative before the modulo. A step of
 					// +90 rotates the objects right, and any other change rotates them left once.
-					// For example, 0→90 gives 90 (right), and 90→0 gives 270 (left).
-					if (((viewAngle - this._viewAngle + 360) % 360 == 90))
+					// For example, 0→90 gives 90 (right), and 90→0 gives 270 (left). With exactly
+					// one flip on, the view is mirrored, so a +90 step turns it left on screen.
+					if (((viewAngle - this._viewAngle + 360) % 360 == 90) != (this._hFlip != this._vFlip))
 					{
 						Measurement.RotateRight();
 					}

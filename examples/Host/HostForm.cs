@@ -112,7 +112,7 @@ namespace Host
         /// </summary>
         private Bitmap TransformedFrame()
         {
-            var frame = new Bitmap(Device.Frame);
+            var frame = (Bitmap)Device.Frame.Clone();
             RotateFlipType[] rotations = { RotateFlipType.RotateNoneFlipNone, RotateFlipType.Rotate90FlipNone, RotateFlipType.Rotate180FlipNone, RotateFlipType.Rotate270FlipNone };
             frame.RotateFlip(rotations[(int)_angle / 90]);
             if (_hFlip)
@@ -236,7 +236,12 @@ namespace Host
 
         private T AddMenuItem<T>(string tabName, T item) where T : IMenuBaseItem
         {
-            TabPanel(tabName).Controls.Add(((IControlItem)item).View);
+            Control view = ((IControlItem)item).View;
+            TabPanel(tabName).Controls.Add(view);
+            // Once a button is used, the keys go to the live view again (Shift, Delete, Ctrl+Z),
+            // unless its action gave the focus to a window of its own.
+            if (view is ButtonBase)
+                view.Click += (s, e) => { if (view.Focused) _liveView.Focus(); };
             return item;
         }
 
