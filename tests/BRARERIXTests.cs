@@ -90,6 +90,7 @@ namespace Tests
             Assert.InRange( back.G, 0, 5 );
             Assert.Equal( 255, Algorithm.Clip( 300, 0, 255 ) );
             Assert.Equal( 0, Algorithm.ClipToByte( -4.5f ) );
+            Assert.Equal( 255, new ColorRGB( 255, 255, 255 ).Y );
         }
 
         [Fact]

@@ -73,7 +73,13 @@ namespace Tests
                 Assert.Equal(1000f, line.Length);
                 Assert.StartsWith("Length: 1000 Micrometer", line.ToString());
 
+                float labScale = lab.DotsPerUnit;
+                var copy = Measurement.Config.AddConfiguration(lab);
+                copy.DotsPerUnit = 5;
+                Assert.Equal(labScale, lab.DotsPerUnit);
+
                 Measurement.Config.NegativeAngles = false;
+                Measurement.Config.RemoveConfiguration(copy);
                 Measurement.Config.RemoveConfiguration(lab);
             }
         }

@@ -40,8 +40,8 @@ namespace Tests
         [Fact]
         public void GadgetsAreAddedAndRemovedOnRenderInLayerOrder()
         {
-            var top = new MyLabel("top") { Layer = 5 };
-            var bottom = new MyLabel("bottom") { Layer = 1 };
+            var top = new MyLabel("top") { Layer = int.MaxValue };
+            var bottom = new MyLabel("bottom") { Layer = int.MinValue };
             MyGui.AddGadget(top);
             MyGui.AddGadget(bottom);
             Assert.Empty(MyGui.Controls);
@@ -52,6 +52,24 @@ namespace Tests
             Assert.Equal(2, MyGui.Controls.Count);
             Render();
             Assert.Equal(new[] { bottom }, MyGui.Controls);
+        }
+
+        [Fact]
+        public void DisposingAGadgetDisposesItsChildren()
+        {
+            var panel = new MyPanel();
+            new MyLabel("a").Parent = panel;
+            new MyLabel("b").Parent = panel;
+            Render();
+            panel.Dispose();
+            Render();
+            Assert.Empty(panel.Controls);
+
+            var picture = new MyPictureBox();
+            using (var image = new Bitmap(4, 4))
+                picture.Image = image;
+            picture.Image = null;
+            Assert.Null(picture.Image);
         }
 
         [Fact]
@@ -95,7 +113,7 @@ namespace Tests
             MyGui.OnMouseDown(null, At(12, 12, MouseButtons.Left));
             MyGui.OnMouseUp(null, At(12, 12, MouseButtons.Left));
             var keyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
-            foreach (var key in new[] { Keys.C, Keys.D1 | Keys.Shift, Keys.Back, Keys.X | Keys.Shift })
+            foreach (var key in new[] { Keys.C, Keys.D1 | Keys.Shift, Keys.F1, Keys.Multiply, Keys.Back, Keys.X | Keys.Shift })
                 keyDown.Invoke(_view, new object[] { new KeyEventArgs(key) });
             Assert.Equal("abcX", box.Text);
 
@@ -131,15 +149,21 @@ namespace Tests
             MyGui.AddGadget(bar);
             Render();
             Assert.Equal(Color.Lime.ToArgb(), _bitmap.GetPixel(47, 60).ToArgb());
-            Assert.Equal(Color.Black.ToArgb(), _bitmap.GetPixel(150, 60).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), _bitmap.GetPixel(152, 60).ToArgb());
             bar.Value = 500;
             Assert.Equal(100, bar.Value);
+
+            bar.Maximum = 150;
+            bar.Minimum = 50;
+            bar.Value = 100;
+            Render();
+            Assert.Equal(Color.Black.ToArgb(), _bitmap.GetPixel(152, 60).ToArgb());
         }
 
         [Fact]
         public void GadgetsFadeInAndOut()
         {
-            var gadget = new MyProgressBar("fade") { FadeInTime = 1, FadeOutTime = 1, FadeDelay = 0, Visible = false, Alpha = 0 };
+            var gadget = new MyLabel("fade") { FadeInTime = 1, FadeOutTime = 1, FadeDelay = 0, Visible = false, Alpha = 0 };
             MyGui.AddGadget(gadget);
             gadget.FadeIn();
             Thread.Sleep(20);

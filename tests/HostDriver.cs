@@ -21,6 +21,13 @@ namespace Tests
 
         public static readonly string AppData = Path.Combine(Path.GetTempPath(), "measurement-host-tests");
 
+        // Each run starts without the settings an earlier run left.
+        static HostDriver()
+        {
+            if (Directory.Exists(AppData))
+                Directory.Delete(AppData, true);
+        }
+
         public HostDriver(string imageFile = null)
         {
             // PluginManager looks in <exe folder>/Plugins; under the test runner the exe is the

@@ -60,5 +60,26 @@ namespace Tests
             Assert.Equal(5f, PluginInterface.Extensions.Distance(new PointF(0, 0), new PointF(3, 4)));
             Assert.Equal(5f, PluginInterface.Extensions.Distance(new Point(3, 4), new Point(0, 0)));
         }
+
+        [Fact]
+        public void TexturesScaleAlongTheirAxesAndFontsKeepTheirStyle()
+        {
+            using (var bitmap = new Bitmap(100, 100))
+            using (var renderer = GDIRenderer.FromImage(bitmap))
+            using (var white = new Bitmap(10, 10))
+            {
+                using (var g = Graphics.FromImage(white))
+                    g.Clear(Color.White);
+                renderer.Scaling = new SizeF(4, 1);
+                renderer.DrawTexture(renderer.CreateTexture(white, false), 0, 0);
+                Assert.Equal(255, bitmap.GetPixel(30, 5).A);
+                Assert.Equal(0, bitmap.GetPixel(5, 30).A);
+            }
+            using (var bold = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Bold))
+            {
+                Assert.Equal(FontStyle.Bold, new PluginMeasurement.GDIFont(bold).Style);
+                Assert.Equal(FontStyle.Bold, new PluginInterface.GDIFont(bold).Style);
+            }
+        }
     }
 }

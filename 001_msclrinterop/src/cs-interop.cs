@@ -22,8 +22,8 @@ namespace msclr.interop
 
         private void Cleanup()
         {
-            // Every disposable node is disposed in insertion order. The list is not cleared
-            // afterwards, so a second Dispose disposes the nodes again.
+            // Every disposable node is disposed in insertion order. The list is cleared
+            // afterwards, so a second Dispose disposes nothing.
             foreach (object _It in _clean_up_list)
             {
                 System.IDisposable disposable = _It as System.IDisposable;
@@ -32,6 +32,7 @@ namespace msclr.interop
                     disposable.Dispose();
                 }
             }
+            _clean_up_list.Clear();
         }
 
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -94,11 +95,11 @@ namespace msclr.interop
 
         private void Cleanup()
         {
-            // A zero pointer is skipped. A second Dispose, however, would free the same non-zero
-            // pointer again, because _ip is never reset.
+            // A zero pointer is skipped, and _ip is reset, so a second Dispose frees nothing.
             if (_ip != System.IntPtr.Zero)
             {
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(_ip);
+                _ip = System.IntPtr.Zero;
             }
         }
 
@@ -264,9 +265,15 @@ namespace BRARERIX.Graphics
             }
 
             System.IntPtr pixeldata = bmpdata.Scan0;
-            NativeMethods.texture_data(_texture, (byte*)pixeldata.ToPointer(), width, height, texture_fmt, bmpdata.Stride, true);
-            // If texture_data throws, UnlockBits is skipped and the bitmap stays locked.
-            bmp.UnlockBits(bmpdata);
+            try
+            {
+                NativeMethods.texture_data(_texture, (byte*)pixeldata.ToPointer(), width, height, texture_fmt, bmpdata.Stride, true);
+            }
+            finally
+            {
+                // Unlocked even if texture_data throws.
+                bmp.UnlockBits(bmpdata);
+            }
         }
 
         public unsafe void UpdateContent(System.IntPtr data, int width, int height, int stride)

@@ -268,9 +268,9 @@ internal partial class Module1
 						}
 						catch (OutOfMemoryException)
 						{
-							// Fallback after an out-of-memory error: grows by only 8 bytes, but
-							// the size is still raised by 4 entries.
-							IntPtr intPtr4 = new IntPtr((int)(*__pexit_list_size * 4 + 8));
+							// Fallback after an out-of-memory error: grows by only 4 entries
+							// (16 bytes), and the size is raised by the same 4 entries.
+							IntPtr intPtr4 = new IntPtr((int)(*__pexit_list_size * 4 + 16));
 							IntPtr intPtr5 = new IntPtr(ptr2);
 							IntPtr value3 = Marshal.ReAllocHGlobal(intPtr5, intPtr4);
 							ptr = (delegate*<void>*)((byte*)value3.ToPointer() + ((byte*)ptr - (byte*)ptr2));

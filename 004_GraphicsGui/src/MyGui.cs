@@ -50,8 +50,7 @@ namespace GraphicsGui
         public static void UpdateLayer()
         {
             // Sorts ascending by Layer, so lower layers are drawn first and end up underneath.
-            // Subtraction can overflow when layers are near int.MinValue and int.MaxValue.
-            Gadgets.Sort((a, b) => a.Layer - b.Layer);
+            Gadgets.Sort((a, b) => a.Layer.CompareTo(b.Layer));
         }
 
         /// <summary>
@@ -551,9 +550,8 @@ namespace GraphicsGui
                     MyGui.RemoveGadget(this);
                 }
 
-                // Each child's Dispose removes it from this Controls list, so this loop changes
-                // the list it is enumerating and throws on a second child.
-                foreach (var i in Controls)
+                // Each child's Dispose removes it from this Controls list, so a copy is enumerated.
+                foreach (var i in Controls.ToList())
                 {
                     i.Dispose();
                 }
@@ -1039,8 +1037,8 @@ namespace GraphicsGui
         }
 
         /// <summary>
-        /// The base paint also advances any fade. Alpha changes only while the gadget is painted,
-        /// so a hidden gadget never fades.
+        /// The base paint also advances any fade (UpdateFade). Alpha changes only while the gadget
+        /// is painted, so a hidden gadget never fades.
         /// </summary>
         public virtual void OnPaint(IRenderer renderer)
         {
@@ -1062,6 +1060,14 @@ namespace GraphicsGui
                 renderer.LineWidth = 1.0f;
             }
 
+            UpdateFade();
+        }
+
+        /// <summary>
+        /// Advances a fade in or out by the time since it started; every gadget's paint calls it.
+        /// </summary>
+        protected void UpdateFade()
+        {
             if (_fadeIn)
             {
                 double time = DateTime.Now.TimeOfDay.TotalMilliseconds - _fadeTime;

@@ -75,6 +75,7 @@ namespace GraphicsGui
         public override void OnPaint(IRenderer renderer)
         {
             UpdateInternal(renderer);
+            UpdateFade();
 
             renderer.Blending = BlendMode.Normal;
             renderer.Scaling = new SizeF(1, 1);

@@ -41,10 +41,11 @@ namespace GraphicsGui
                     _image = null;
                 }
 
-                // Copies the bitmap, so the caller may dispose its own. Assigning null throws
-                // here, after the previous image has already been disposed.
-                _image = new Bitmap(value);
+                // Copies the bitmap, so the caller may dispose its own. Null clears the image.
                 _updateInternal = true;
+                if (value == null)
+                    return;
+                _image = new Bitmap(value);
 
                 Size = new Size((int)(_image.Width * Scaling), (int)(_image.Height * Scaling));
             }

@@ -121,11 +121,10 @@ namespace GraphicsGui
             int value = Value;
 
             const int len = 5;
-            // Computes the number of blocks to fill. Value is divided by the span without
-            // subtracting Minimum, so the fill is correct only when Minimum is 0. For example,
-            // width 101 and BorderWidth 1 give 20 blocks, and Value 50 of 100 fills 10. If Maximum
-            // equals Minimum, this divides by zero.
-            int val = (int)(((int)((width - BorderWidth) / len)) * (((float)value / (float)(Maximum - Minimum))));
+            // Computes the number of blocks to fill from Value's place between Minimum and
+            // Maximum. For example, width 101 and BorderWidth 1 give 20 blocks, and Value 50 of
+            // 0..100 fills 10. If Maximum equals Minimum, this divides by zero.
+            int val = (int)(((int)((width - BorderWidth) / len)) * (((float)(value - Minimum) / (float)(Maximum - Minimum))));
 
             renderer.Alpha = Color.A/255.0f*Alpha;
             renderer.Color = Color;

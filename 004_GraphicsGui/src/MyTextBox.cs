@@ -59,12 +59,11 @@ namespace GraphicsGui
         public override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e); 
-            // Back removes the last character; letters, digits and space are typed.
-            var c = getChar(e);
+            // Back removes the last character; the letter, digit and space keys are typed.
             if (e.KeyCode == Keys.Back && Text.Length > 0)
                 Text = Text.Substring(0, Text.Length - 1);
-            else if (char.IsLetterOrDigit(c) || c == ' ')
-                Text += c;
+            else if ((e.KeyCode >= Keys.A && e.KeyCode <= Keys.Z) || (e.KeyCode >= Keys.D0 && e.KeyCode <= Keys.D9) || e.KeyCode == Keys.Space)
+                Text += getChar(e);
         }
 
         public override void OnMouseClick(MouseEventArgs e)
@@ -75,6 +74,7 @@ namespace GraphicsGui
         public override void OnPaint(IRenderer renderer)
         {
             UpdateInternal(renderer);
+            UpdateFade();
             if (DataSource != null)
                 Text = DataSource.ToString();
             // The height of "W" is a floor, so empty lines still take a full line height.

@@ -37,7 +37,7 @@ namespace PluginInterface
 		/// <summary>
 		/// Font style
 		/// </summary>
-		public FontStyle Style { get; private set; }
+		public FontStyle Style { get { return Font.Style; } }
 
 		/// <summary>
 		/// Font size in points

@@ -66,15 +66,14 @@ namespace PluginInterface
                         pluginName = pluginName.Substring(0, pluginName.IndexOf("."));
                         var factory = CreateFactory(file);
 
-                        // A file with no matching factory type is skipped but still logged as
+                        // A file with no matching factory type is skipped and not logged as
                         // loaded.
                         if (factory != null)
                         {
                             _plugins.Add(pluginName);
                             _factoryDict.Add(pluginName, factory);
+                            Log.WriteLine(filename + "loaded successfully.");
                         }
-
-                        Log.WriteLine(filename + "loaded successfully.");
                     }
                     catch (Exception e)
                     {

@@ -48,7 +48,7 @@ namespace PluginMeasurement
 
         public Config AddConfiguration(Config c)
         {
-            // The copy shares the source's ConfigValues objects; see Config(Config).
+            // The copy has its own ConfigValues objects; see Config(Config).
             Config newConfig = new Config(c);
             Configurations.Add(newConfig);
             return newConfig;
@@ -191,10 +191,10 @@ namespace PluginMeasurement
             {
                 _name = c.Name;
                 _zoomValues = new List<ConfigValues>();
-                // Only references are copied: the new list holds the same ConfigValues instances,
-                // so editing a level's scale changes it in both sets.
-                _zoomValues.AddRange(c._zoomValues.ToArray());
-                _SelectedZoomFactor = c.SelectedZoomFactor;
+                // Each level is copied, so editing a level's scale changes only one set; the copy
+                // of the selected level is selected.
+                _zoomValues.AddRange(c._zoomValues.Select(v => new ConfigValues(v)));
+                _SelectedZoomFactor = c.SelectedZoomFactor == null ? null : _zoomValues[c._zoomValues.IndexOf(c.SelectedZoomFactor)];
             }
 
             public string Name

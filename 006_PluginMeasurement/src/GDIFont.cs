@@ -17,7 +17,7 @@ namespace PluginMeasurement
         public GDIFont(Font f)
         {
             Size = f.Size;
-            // Height is always 0 and Style is never assigned, so neither reflects the font.
+            // Height is always 0; Style is the font's own.
             Height = 0;
             FontFamily = f.FontFamily.ToString();
 
@@ -34,7 +34,7 @@ namespace PluginMeasurement
             Font = new Font(fontfamily, size, style, GraphicsUnit.Point);
         }
 
-        public System.Drawing.FontStyle Style { get; private set; }
+        public System.Drawing.FontStyle Style { get { return Font.Style; } }
         public float Size { get; private set; }
         public int Height { get; private set; }
         public string FontFamily { get; private set; }

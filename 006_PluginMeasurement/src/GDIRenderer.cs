@@ -354,9 +354,7 @@ namespace PluginMeasurement
                 // handle lands on (x, y).
                 m2.RotateAt(_angle, tex.Handle, MatrixOrder.Append);
                 m2.Translate(-tex.Handle.X, -tex.Handle.Y, MatrixOrder.Append);
-                // X scale is applied to Y and Y scale to X, so non-uniform scaling comes out
-                // swapped.
-                m2.Scale(_scaleY, _scaleX, MatrixOrder.Append);
+                m2.Scale(_scaleX, _scaleY, MatrixOrder.Append);
 
                 GraphicsPath path = new GraphicsPath();
                 // DrawImage takes a parallelogram as three corners (upper-left, upper-right,
@@ -451,12 +449,11 @@ namespace PluginMeasurement
             disposed = true;
         }
         /// <summary>
-        /// The finalizer calls the public Dispose, which passes disposing = true, so _gfx is also
-        /// disposed from the finalizer thread.
+        /// The finalizer leaves managed objects such as _gfx to their own finalizers.
         /// </summary>
         ~GDIRenderer()
         {
-            Dispose();
+            Dispose(false);
         }
 
         public void DrawText(string text, float x, float y, IFont font)

@@ -5,7 +5,7 @@ using GraphicsGui;
 using PluginMeasurement;
 
 // A panel with a label, a text box to type into (click it first) and a progress bar, drawn by
-// GraphicsGui through the plug-in's GDI renderer. The panel can be dragged.
+// GraphicsGui through the plug-in's GDI renderer.
 static class Program
 {
     [STAThread]
@@ -16,7 +16,7 @@ static class Program
         form.Controls.Add(view);
         MyGui.Init(view);
 
-        var panel = new MyPanel { Location = new Point(20, 20), Size = new Size(360, 180), BackColor = Color.FromArgb(200, 40, 60, 90), Dragable = true };
+        var panel = new MyPanel { Location = new Point(20, 20), Size = new Size(360, 180), BackColor = Color.FromArgb(200, 40, 60, 90) };
         new MyLabel("Type below:") { Location = new Point(10, 10), AutoSize = true }.Parent = panel;
         new MyTextBox("hello") { Location = new Point(10, 50), BackColor = Color.White, Color = Color.Black, BorderEnabled = true }.Parent = panel;
         var progress = new MyProgressBar("Progress") { Location = new Point(10, 140), Size = new Size(300, 20), BorderEnabled = true, BorderColor = Color.White, Color = Color.LimeGreen };

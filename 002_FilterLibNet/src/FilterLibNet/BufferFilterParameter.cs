@@ -24,12 +24,11 @@ namespace FilterLibNet
 			{
 				return _value;
 			}
-			// A null value throws when get_interface is called, after _value has already been
-			// changed.
+			// A null value throws when get_interface is called, before _value is changed.
 			set
 			{
-				_value = value;
 				brarerix.filter.buffer* bufferInterface = value.get_interface();
+				_value = value;
 				Module1.cky((uc*)((byte*)_param + 32), bufferInterface);
 			}
 		}

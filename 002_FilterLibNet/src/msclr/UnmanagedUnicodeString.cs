@@ -23,13 +23,14 @@ namespace msclr
 			}
 
 			/// <summary>
-			/// _ip is not reset after freeing, so a second Dispose frees the same memory again.
+			/// _ip is reset after freeing, so a second Dispose frees nothing.
 			/// </summary>
 			private void FreeString()
 			{
 				if (_ip != IntPtr.Zero)
 				{
 					Marshal.FreeHGlobal(_ip);
+					_ip = IntPtr.Zero;
 				}
 			}
 

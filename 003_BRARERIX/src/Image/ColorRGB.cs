@@ -147,11 +147,11 @@ namespace BRARERIX.Image
 
         private static int calc_brightness_from_clr_avg( int r, int g, int b )
         {
-            int r_factor = 76;
+            int r_factor = 77;
             int g_factor = 150;
             int b_factor = 29;
 
-            // Weights add up to 255, so white gives (255 × 255) >> 8 = 254, not 255.
+            // Weights add up to 256, so white gives (255 × 256) >> 8 = 255.
             int brightness = ( ( ( r * r_factor + g * g_factor + b * b_factor ) >> 8 ) );
             return Algorithm.Clip( brightness, 0, 255 );
         }
