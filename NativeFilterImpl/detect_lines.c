@@ -16,11 +16,7 @@
 #define MAX_GAP 3           /* pixels a segment may skip */
 #define THETAS 180
 
-#if defined(_WIN32)
-#define EXPORT __declspec(dllexport)
-#else
 #define EXPORT __attribute__((visibility("default")))
-#endif
 
 static int magnitude(const unsigned char *s, int w, int x, int y, int *gx, int *gy)
 {
@@ -49,6 +45,7 @@ EXPORT void detect_lines_y800(unsigned char *src, int width, int height, float *
     int rhos = 2 * diag + 1;
     int *mag = calloc(n, sizeof(int));
     unsigned char *edge = calloc(n, 1);
+    unsigned char *across_x = calloc(n, 1); /* the gradient runs more along x than along y */
     int *acc = calloc((size_t)THETAS * rhos, sizeof(int));
     float cs[THETAS], sn[THETAS];
     for (int t = 0; t < THETAS; t++)
@@ -60,16 +57,19 @@ EXPORT void detect_lines_y800(unsigned char *src, int width, int height, float *
     int gx, gy;
     for (int y = 1; y < height - 1; y++)
         for (int x = 1; x < width - 1; x++)
+        {
             mag[y * width + x] = magnitude(src, width, x, y, &gx, &gy);
+            across_x[y * width + x] = abs(gx) >= abs(gy);
+        }
 
     /* An edge pixel is strong and not weaker than its neighbours across the edge. */
     for (int y = 1; y < height - 1; y++)
         for (int x = 1; x < width - 1; x++)
         {
-            int m = magnitude(src, width, x, y, &gx, &gy);
+            int m = mag[y * width + x];
             if (m < EDGE_THRESHOLD)
                 continue;
-            int dx = abs(gx) >= abs(gy) ? 1 : 0, dy = 1 - dx;
+            int dx = across_x[y * width + x], dy = 1 - dx;
             if (m >= mag[(y - dy) * width + x - dx] && m >= mag[(y + dy) * width + x + dx])
             {
                 edge[y * width + x] = 1;
@@ -141,5 +141,6 @@ EXPORT void detect_lines_y800(unsigned char *src, int width, int height, float *
 
     free(mag);
     free(edge);
+    free(across_x);
     free(acc);
 }

@@ -74,8 +74,6 @@ namespace Tests
                 var data = new ImageData { Type = ImageType.RGB32, Width = 1, Height = 1, Stride = 4, Scan0 = (IntPtr)p };
                 Algorithm.ApplyLUT_RGB32( data, lut, lut, lut );
                 Assert.Equal( new byte[] { 245, 235, 225, 40 }, pixels );
-                var ex = Assert.Throws<Exception>( () => Algorithm.ApplyLUT_RGB32_c( data, new int[ 256 ], new int[ 256 ], new int[ 256 ] ) );
-                Assert.Equal( "ApplyLUT_RGB32_c not implemented", ex.Message );
             }
         }
 

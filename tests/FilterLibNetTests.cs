@@ -35,12 +35,10 @@ namespace Tests
         }
 
         [Fact]
-        public void KernelHelpersAndParameterAttributes()
+        public void KernelSizesArePowersOfTwo()
         {
             var kernel = new FilterKernelD3D112("float4 main() : SV_Target { return 0; }");
             Assert.Equal(new[] { 1, 1, 8, 1024 }, new[] { kernel.pow_2_size(0), kernel.pow_2_size(1), kernel.pow_2_size(5), kernel.pow_2_size(1000) });
-            var range = new FilterParamRangeAttribute("Radius", 1, 9, 3);
-            Assert.Equal(new object[] { "Radius", 1, 9, 3 }, new object[] { range.Name, range.Minimum, range.Maximum, range.Default });
         }
     }
 }

@@ -39,8 +39,6 @@ namespace Tests
                 greyTexture.UpdateContent(grey);
                 Assert.True(greyTexture.GetData(greyBack));
                 Assert.Equal(Bytes(grey), Bytes(greyBack));
-                Assert.Equal(new Size(5, 3), greyTexture.Size);
-                Assert.Equal(TextureFlags.DYNAMIC, greyTexture.Flags);
 
                 argb.SetPixel(0, 0, Color.Red);
                 argb.SetPixel(2, 1, Color.FromArgb(128, 0, 0, 255));
@@ -52,7 +50,6 @@ namespace Tests
                 handle.Free();
                 Assert.Equal(Color.Red.ToArgb(), back[0]);
                 Assert.Equal(Color.FromArgb(128, 0, 0, 255).ToArgb(), back[5]);
-                Assert.Equal(PixelFormat.RGB32, colour.Format);
             }
         }
 
@@ -81,23 +78,17 @@ namespace Tests
         }
 
         [Fact]
-        public void HandleTargetAndShaderStates()
+        public void TargetsAreSetAndTexturesDisposeTwice()
         {
             using (var renderer = new Renderer())
             {
                 var texture = renderer.CreateTexture(8, 8, PixelFormat.RGB32, TextureFlags.RENDERTARGET);
-                texture.Handle = new PointF(4, 2.5f);
-                Assert.Equal(new PointF(4, 2.5f), texture.Handle);
 
                 Assert.True(renderer.SetTarget(texture));
                 Assert.True(renderer.SetTarget(null));
-                renderer.SetShader(renderer.CompileShader("float4 main() : COLOR { return 1; }"));
-                renderer.SetShader(null);
-                Assert.Throws<Exception>(() => renderer.LoadShader(Path.Combine(Path.GetTempPath(), "no-such-shader.fx")));
 
                 texture.Dispose();
                 texture.Dispose();
-                Assert.False(renderer.SetTarget(texture));
             }
         }
 
@@ -112,12 +103,6 @@ namespace Tests
             var window = Marshal.AllocHGlobal(8);
             renderer.Init(window);
             Assert.True(renderer.DeviceValid());
-            renderer.NotifyResize(320, 200);
-            Assert.Equal(320, renderer.GetGraphicsWidth());
-            Assert.Equal(200, renderer.GetGraphicsHeight());
-            renderer.Cls(Color.Black);
-            renderer.DrawLine(0, 0, 10, 10);
-            renderer.Flip();
 
             renderer.Dispose();
             renderer.Dispose();

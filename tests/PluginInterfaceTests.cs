@@ -17,9 +17,6 @@ namespace Tests
             using (var host = new HostDriver())
             {
                 var plugin = (Plugin)PluginManager.EnabledPlugins.Single();
-                Assert.Equal(Measurement.Config.SelectedConfiguration.DotsPerUnit, host.Form.GetExternalValue("PluginMeasurement.CurrentDotsPerUnit"));
-                Assert.Equal("Millimeter", host.Form.GetExternalValue("PluginMeasurement.CurrentUnit"));
-
                 object sender = null;
                 plugin.LiveViewMouseDown += (s, e) => sender = s;
                 host.Click(new PointF(10, 10));

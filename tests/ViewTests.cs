@@ -124,9 +124,12 @@ namespace Tests
             using (var host = new HostDriver())
             {
                 host.Measure("Line", new PointF(100, 50), new PointF(400, 50));
-                host.Form.Device.ChangeProperty(ImageSource.PropertyID.OVERLAY_RELEASE_RELATIVE);
+                string image = Path.Combine(Path.GetTempPath(), "measurement-large.png");
+                using (var large = new Bitmap(1280, 960))
+                    large.Save(image);
+                host.Form.ChangeDevice(image);
                 var line = (LineObject)Measurement.Objects.Single();
-                Assert.Equal(new PointF(100, 50), line.A);
+                Assert.Equal(new PointF(200, 100), line.A);
 
                 host.Form.Device.Lose();
                 Assert.Empty(Measurement.Objects);

@@ -41,19 +41,6 @@ namespace BRARERIX.Graphics
 
     public partial class ImageFont
     {
-        internal unsafe ImageFont(Renderer renderer, string fontfamily, System.Drawing.FontStyle style, float size, int height)
-            : base(renderer)
-        {
-            _font = NativeMethods.graphics_create_font(renderer.getInternal(), fontfamily, (int)style, size);
-            if (_font == null)
-            {
-                throw new System.Exception("Failed to create font.");
-            }
-            _resource = (calberio.GraphicsResource*)_font;
-            _fontfamily = fontfamily;
-            _style = style;
-            _size = size;
-            _height = height;
-        }
+        internal ImageFont(Renderer renderer) : base(renderer) { }
     }
 }

@@ -8,11 +8,16 @@ namespace PluginInterface
 
 	/// <summary>
 	/// Contract the host calls on each add-on. Plugin forwards the mouse calls as LiveView events.
+	/// Add-in contract; the manager calls OnLoad and then SetLanguage, and OnClose also runs when a
+	/// preload filter rejects the instance.
 	/// </summary>
 	public interface IPlugin
 	{
 		void OnLoad();
-		void OnClose();
+		/// <summary>
+		/// Called when this plugin shuts down.
+		/// </summary>
+		void OnClose(); //해당 플러그인 종료시
 
 		IPluginContext Context { get; }
 		void UpdateContext(IPluginContext context);
@@ -40,6 +45,9 @@ namespace PluginInterface
 		object GetExternalValue(string name);
 
 		// rendering
+		/// <summary>
+		/// Draws onto the given bitmap.
+		/// </summary>
 		void RenderOverlay(Bitmap image);
 
 		// language

@@ -3,6 +3,9 @@ using System.Resources;
 
 namespace PluginInterface
 {
+	/// <summary>
+	/// One factory per add-in file, holding at most one instance that GetInstance returns.
+	/// </summary>
 	public interface IPluginFactory
 	{
 		IPlugin GetInstance();

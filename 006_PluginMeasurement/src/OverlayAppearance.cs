@@ -24,7 +24,7 @@ namespace PluginMeasurement
         public float LineWidth { get; set; } = 2;
 
         [XmlIgnore]
-        public Font AnnotationFont { get; set; } = new Font( "Arial", 12 );
+        public Font AnnotationFont { get; set; } = new Font("Arial", 12);
 
         [XmlIgnore]
         public Color AnnotationBackColor { get; set; } = Color.White;
@@ -37,39 +37,39 @@ namespace PluginMeasurement
 
         public bool AnnotationBorderEnabled { get; set; } = true;
 
-        [XmlElement( "LineColor" )]
-        public string LineColorText { get { return ToText( LineColor ); } set { LineColor = FromText( value ); } }
+        [XmlElement("LineColor")]
+        public string LineColorText { get { return ToText(LineColor); } set { LineColor = FromText(value); } }
 
-        [XmlElement( "EdgeColor" )]
-        public string EdgeColorText { get { return ToText( EdgeColor ); } set { EdgeColor = FromText( value ); } }
+        [XmlElement("EdgeColor")]
+        public string EdgeColorText { get { return ToText(EdgeColor); } set { EdgeColor = FromText(value); } }
 
-        [XmlElement( "EdgeOverColor" )]
-        public string EdgeOverColorText { get { return ToText( EdgeOverColor ); } set { EdgeOverColor = FromText( value ); } }
+        [XmlElement("EdgeOverColor")]
+        public string EdgeOverColorText { get { return ToText(EdgeOverColor); } set { EdgeOverColor = FromText(value); } }
 
-        [XmlElement( "AnnotationFont" )]
+        [XmlElement("AnnotationFont")]
         public string AnnotationFontText
         {
-            get { return TypeDescriptor.GetConverter( typeof( Font ) ).ConvertToInvariantString( AnnotationFont ); }
-            set { AnnotationFont = (Font)TypeDescriptor.GetConverter( typeof( Font ) ).ConvertFromInvariantString( value ); }
+            get { return TypeDescriptor.GetConverter(typeof(Font)).ConvertToInvariantString(AnnotationFont); }
+            set { AnnotationFont = (Font)TypeDescriptor.GetConverter(typeof(Font)).ConvertFromInvariantString(value); }
         }
 
-        [XmlElement( "AnnotationBackColor" )]
-        public string AnnotationBackColorText { get { return ToText( AnnotationBackColor ); } set { AnnotationBackColor = FromText( value ); } }
+        [XmlElement("AnnotationBackColor")]
+        public string AnnotationBackColorText { get { return ToText(AnnotationBackColor); } set { AnnotationBackColor = FromText(value); } }
 
-        [XmlElement( "AnnotationTextColor" )]
-        public string AnnotationTextColorText { get { return ToText( AnnotationTextColor ); } set { AnnotationTextColor = FromText( value ); } }
+        [XmlElement("AnnotationTextColor")]
+        public string AnnotationTextColorText { get { return ToText(AnnotationTextColor); } set { AnnotationTextColor = FromText(value); } }
 
-        [XmlElement( "AnnotationBorderColor" )]
-        public string AnnotationBorderColorText { get { return ToText( AnnotationBorderColor ); } set { AnnotationBorderColor = FromText( value ); } }
+        [XmlElement("AnnotationBorderColor")]
+        public string AnnotationBorderColorText { get { return ToText(AnnotationBorderColor); } set { AnnotationBorderColor = FromText(value); } }
 
-        private static string ToText( Color color )
+        private static string ToText(Color color)
         {
-            return color.ToArgb().ToString( "X8" );
+            return color.ToArgb().ToString("X8");
         }
 
-        private static Color FromText( string text )
+        private static Color FromText(string text)
         {
-            return Color.FromArgb( int.Parse( text, System.Globalization.NumberStyles.HexNumber ) );
+            return Color.FromArgb(int.Parse(text, System.Globalization.NumberStyles.HexNumber));
         }
     }
 }

@@ -20,7 +20,6 @@ namespace Host
     /// </summary>
     public class HostForm : Form, IPluginContext
     {
-        private readonly string _imageFile;
         private readonly TabControl _tabs = new TabControl { Dock = DockStyle.Top, Height = 190 };
         private readonly FlowLayoutPanel _hostBar = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
         private readonly Label _externalValues = new Label { AutoSize = true, Padding = new Padding(6) };
@@ -30,13 +29,11 @@ namespace Host
         private readonly Timer _timer = new Timer { Interval = 50 };
         private IRenderer _renderer;
         private Size _rendererSize;
-        private IPlugin _capturedPlugin;
         private float _angle;
         private bool _hFlip, _vFlip;
 
         public HostForm(string imageFile, string commonApplicationData = null)
         {
-            _imageFile = imageFile;
             CommonApplicationData = commonApplicationData ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MeasurementHost");
             Directory.CreateDirectory(CommonApplicationData);
 
@@ -70,10 +67,18 @@ namespace Host
             _renderer = (IRenderer)Activator.CreateInstance(rendererType);
             _renderer.Init(_liveView);
 
+            ChangeDevice(imageFile);
+            _timer.Start();
+        }
+
+        /// <summary>
+        /// Gives the plug-ins a camera stand-in that serves the image file (or a generated frame).
+        /// </summary>
+        public void ChangeDevice(string imageFile)
+        {
             DeviceChange?.Invoke(this, EventArgs.Empty);
             Device = new VideoCaptureDevice(imageFile);
             DeviceChanged?.Invoke(this, EventArgs.Empty);
-            _timer.Start();
         }
 
         private void AddHostButton(string text, Action action)
@@ -270,7 +275,10 @@ namespace Host
             return AddMenuItem(tabName, new MenuContainer(controlName));
         }
 
-        // Menu kinds the measurement plug-in does not use.
+        // Menu kinds and members the measurement plug-in does not use.
+        public IPlugin SetCapture(IPlugin plugin) { throw new NotSupportedException(); }
+        public IPlugin CapturedPlugin { get { throw new NotSupportedException(); } }
+        public void SaveImage(Bitmap img, string filename) { throw new NotSupportedException(); }
         public void SetMenuItemEnabled(string itemName, bool enabled) { throw new NotSupportedException(); }
         public void RemoveMenuItem(string itemName) { throw new NotSupportedException(); }
         public void ClearMenu(string tabName, string groupName) { throw new NotSupportedException(); }
@@ -298,20 +306,6 @@ namespace Host
                 frame.UnlockBits(bits);
                 return image;
             }
-        }
-
-        public IPlugin SetCapture(IPlugin plugin)
-        {
-            var previous = _capturedPlugin;
-            _capturedPlugin = plugin;
-            return previous;
-        }
-
-        public IPlugin CapturedPlugin { get { return _capturedPlugin; } }
-
-        public void SaveImage(Bitmap img, string filename)
-        {
-            img.Save(filename, ImageFormat.Png);
         }
 
         public DialogResult ShowSaveImageDialog(ref string filename)

@@ -109,20 +109,10 @@ namespace Host
             Control.Controls.Add(((IControlItem)item).View);
         }
 
-        public void AddItems(IMenuBaseItem[] items)
-        {
-            Array.ForEach(items, AddItem);
-        }
-
-        public void RemoveItem(IMenuBaseItem item)
-        {
-            Control.Controls.Remove(((IControlItem)item).View);
-        }
-
-        public void ClearItems()
-        {
-            Control.Controls.Clear();
-        }
+        // Members the measurement plug-in does not use.
+        public void AddItems(IMenuBaseItem[] items) { throw new NotSupportedException(); }
+        public void RemoveItem(IMenuBaseItem item) { throw new NotSupportedException(); }
+        public void ClearItems() { throw new NotSupportedException(); }
 
         public bool VerticalLayout
         {

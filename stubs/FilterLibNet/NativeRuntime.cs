@@ -1,7 +1,7 @@
 // STAND-IN: the C++ runtime, ATL, Win32 and Direct3D types that FilterLibNet's native code points
 // at (FilterLibNet was a C++/CLI assembly). They are opaque: only pointers to them are used. The
-// functions that would work on them are in Module1.Natives.cs and throw NotSupportedException,
-// except the few that the public jobs reach. Compiled into 002's assembly.
+// functions that would work on them are in Module1.Runtime.cs and throw NotSupportedException,
+// except operator new and delete. Compiled into 002's assembly.
 using System.Runtime.CompilerServices;
 
 namespace std.chrono

@@ -61,15 +61,6 @@ namespace ImageSource
         }
 
         /// <summary>
-        /// Raises PropertyBeforeChange and PropertyChanged for the property.
-        /// </summary>
-        public void ChangeProperty( PropertyID id )
-        {
-            PropertyBeforeChange?.Invoke( this, new PropertyUpdateEventArgs( id ) );
-            PropertyChanged?.Invoke( this, new PropertyUpdateEventArgs( id ) );
-        }
-
-        /// <summary>
         /// Acts as if the camera were unplugged.
         /// </summary>
         public void Lose()

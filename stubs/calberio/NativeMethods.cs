@@ -1,8 +1,8 @@
 // STAND-IN: this file stands in for the native Direct3D renderer ("calberio") that
 // 001_msclrinterop's BRARERIX.Graphics wraps. There is no Direct3D here: the stand-in keeps plain
-// data in native memory. A texture keeps the pixels it is given and hands them back; size, format,
-// flags and handle round-trip; NotifyResize sets the graphics size; push/pop keep a matrix stack.
-// Draw, state, clear and flip calls only record what they were asked (State), nothing is drawn.
+// data in native memory, only what is read back. A texture keeps the pixels it is given and hands
+// them back; size, format, flags and handle round-trip; NotifyResize sets the graphics size;
+// push/pop keep a matrix stack. Draw, state, clear and flip calls do nothing: nothing is drawn.
 // It is compiled into 001's assembly.
 using System;
 using System.IO;
@@ -53,19 +53,13 @@ namespace calberio
     }
 
     /// <summary>
-    /// What the renderer was last asked: kept beside the renderer object.
+    /// The matrix stack: kept beside the renderer object.
     /// </summary>
     public unsafe struct State
     {
         public const int MaxDepth = 32;
-        public int drawCalls, clears, flips, blend, filter, matrixDepth;
-        public float colorR, colorG, colorB, alpha, clearR, clearG, clearB;
-        public fixed int viewport[4];
-        public fixed float lastDraw[4];
+        public int matrixDepth;
         public fixed float matrices[6 * (MaxDepth + 1)];
-        public Shader* shader;
-        public Texture* target;
-        public ImageFont* font;
     }
 
     /// <summary>
@@ -88,14 +82,11 @@ namespace calberio
     public struct Shader
     {
         public GraphicsResource resource;
-        public int length;
     }
 
     public struct ImageFont
     {
         public GraphicsResource resource;
-        public int style;
-        public float size;
     }
 }
 
@@ -128,7 +119,6 @@ internal static unsafe class NativeMethods
     {
         r->lineWidth = 1;
         r->state = New<calberio.State>();
-        r->state->alpha = 1;
         r->state->matrices[0] = r->state->matrices[3] = 1;
         return r;
     }
@@ -165,8 +155,6 @@ internal static unsafe class NativeMethods
         if (resource == null || resource->freed != 0)
             return;
         resource->freed = 1;
-        if (r != null && r->state != null && r->state->target == (calberio.Texture*)resource)
-            r->state->target = null;
     }
 
     public static calberio.Texture* graphics_create_texture(calberio.Renderer* r, int width, int height, calberio.PixelFormat format, int flags)
@@ -204,73 +192,32 @@ internal static unsafe class NativeMethods
     {
         if (r == null || string.IsNullOrEmpty(source))
             return null;
-        var s = New<calberio.Shader>();
-        s->length = length;
-        return s;
+        return New<calberio.Shader>();
     }
 
-    public static calberio.ImageFont* graphics_create_font(calberio.Renderer* r, string family, int style, float size)
-    {
-        if (r == null || string.IsNullOrEmpty(family) || size <= 0)
-            return null;
-        var f = New<calberio.ImageFont>();
-        f->style = style;
-        f->size = size;
-        return f;
-    }
-
-    public static void graphics_set_shader(calberio.Renderer* r, calberio.Shader* shader)
-    {
-        r->state->shader = shader;
-    }
+    public static void graphics_set_shader(calberio.Renderer* r, calberio.Shader* shader) { }
 
     public static int graphics_set_target(calberio.Renderer* r, calberio.Texture* target)
     {
-        if (target != null && target->resource.freed != 0)
-            return -1;
-        r->state->target = target;
-        return 0;
+        return target != null && target->resource.freed != 0 ? -1 : 0;
     }
 
-    public static void graphics_draw_setfont(calberio.Renderer* r, calberio.ImageFont* font)
-    {
-        r->state->font = font;
-    }
-
-    static void Draw(calberio.Renderer* r, float a, float b, float c, float d)
-    {
-        r->state->drawCalls++;
-        r->state->lastDraw[0] = a;
-        r->state->lastDraw[1] = b;
-        r->state->lastDraw[2] = c;
-        r->state->lastDraw[3] = d;
-    }
-
-    public static void graphics_draw_rectangle(calberio.Renderer* r, float x, float y, float w, float h) { Draw(r, x, y, w, h); }
-    public static void graphics_draw_filled_rectangle(calberio.Renderer* r, float x, float y, float w, float h) { Draw(r, x, y, w, h); }
-    public static void graphics_draw_line(calberio.Renderer* r, float x0, float y0, float x1, float y1) { Draw(r, x0, y0, x1, y1); }
-    public static void graphics_draw_ellipse(calberio.Renderer* r, float x, float y, float w, float h) { Draw(r, x, y, w, h); }
-
-    public static void graphics_draw_texture(calberio.Renderer* r, calberio.Texture* t, float x, float y, int srcX, int srcY, int srcWidth, int srcHeight, float sx, float sy, float angle) { Draw(r, x, y, srcWidth * sx, srcHeight * sy); }
-    public static void graphics_draw_texture(calberio.Renderer* r, calberio.Texture* t, float x, float y, int srcX, int srcY, int srcWidth, int srcHeight) { Draw(r, x, y, srcWidth, srcHeight); }
-    public static void graphics_draw_texture(calberio.Renderer* r, calberio.Texture* t, float x, float y, float sx, float sy, float angle) { Draw(r, x, y, t->width * sx, t->height * sy); }
-    public static void graphics_draw_texture(calberio.Renderer* r, calberio.Texture* t, float x, float y) { Draw(r, x, y, t->width, t->height); }
+    public static void graphics_draw_setfont(calberio.Renderer* r, calberio.ImageFont* font) { }
+    public static void graphics_draw_rectangle(calberio.Renderer* r, float x, float y, float w, float h) { }
+    public static void graphics_draw_filled_rectangle(calberio.Renderer* r, float x, float y, float w, float h) { }
+    public static void graphics_draw_line(calberio.Renderer* r, float x0, float y0, float x1, float y1) { }
+    public static void graphics_draw_ellipse(calberio.Renderer* r, float x, float y, float w, float h) { }
+    public static void graphics_draw_texture(calberio.Renderer* r, calberio.Texture* t, float x, float y, int srcX, int srcY, int srcWidth, int srcHeight, float sx, float sy, float angle) { }
+    public static void graphics_draw_texture(calberio.Renderer* r, calberio.Texture* t, float x, float y, int srcX, int srcY, int srcWidth, int srcHeight) { }
+    public static void graphics_draw_texture(calberio.Renderer* r, calberio.Texture* t, float x, float y, float sx, float sy, float angle) { }
+    public static void graphics_draw_texture(calberio.Renderer* r, calberio.Texture* t, float x, float y) { }
 
     public static int graphics_flip(calberio.Renderer* r)
     {
-        if (r == null || r->initialized == 0)
-            return -1;
-        r->state->flips++;
-        return 0;
+        return r == null || r->initialized == 0 ? -1 : 0;
     }
 
-    public static void graphics_cls(calberio.Renderer* r, float red, float green, float blue)
-    {
-        r->state->clears++;
-        r->state->clearR = red;
-        r->state->clearG = green;
-        r->state->clearB = blue;
-    }
+    public static void graphics_cls(calberio.Renderer* r, float red, float green, float blue) { }
 
     public static int graphics_reset(calberio.Renderer* r)
     {
@@ -337,25 +284,11 @@ internal static unsafe class NativeMethods
             r->state->matrixDepth--;
     }
 
-    public static void graphics_set_blend(calberio.Renderer* r, calberio.BlendMode blend) { r->state->blend = (int)blend; }
-    public static void graphics_set_filter(calberio.Renderer* r, calberio.FilterMode filter) { r->state->filter = (int)filter; }
-
-    public static void graphics_set_viewport(calberio.Renderer* r, int x, int y, int width, int height)
-    {
-        r->state->viewport[0] = x;
-        r->state->viewport[1] = y;
-        r->state->viewport[2] = width;
-        r->state->viewport[3] = height;
-    }
-
-    public static void graphics_set_color(calberio.Renderer* r, float red, float green, float blue)
-    {
-        r->state->colorR = red;
-        r->state->colorG = green;
-        r->state->colorB = blue;
-    }
-
-    public static void graphics_set_alpha(calberio.Renderer* r, float alpha) { r->state->alpha = alpha; }
+    public static void graphics_set_blend(calberio.Renderer* r, calberio.BlendMode blend) { }
+    public static void graphics_set_filter(calberio.Renderer* r, calberio.FilterMode filter) { }
+    public static void graphics_set_viewport(calberio.Renderer* r, int x, int y, int width, int height) { }
+    public static void graphics_set_color(calberio.Renderer* r, float red, float green, float blue) { }
+    public static void graphics_set_alpha(calberio.Renderer* r, float alpha) { }
 
     /// <summary>
     /// Copies the pixels of another texture of the same size and format.

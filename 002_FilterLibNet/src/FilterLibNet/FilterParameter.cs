@@ -13,7 +13,7 @@ namespace FilterLibNet
 			_baseParam = p;
 		}
 
-		public string Name { get; internal set; }
+		public string Name { get; }
 
 		public unsafe ParameterType Type => (ParameterType)Module1.GetFilterParameterType(_baseParam);
 	}

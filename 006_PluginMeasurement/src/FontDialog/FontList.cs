@@ -15,7 +15,7 @@ namespace FontDialog
         public FontList()
         {
             DisplayMember = "Name";
-            Items.AddRange( FontFamily.Families );
+            Items.AddRange(FontFamily.Families);
         }
 
         public FontFamily SelectedFontFamily
@@ -23,14 +23,14 @@ namespace FontDialog
             get { return SelectedItem as FontFamily; }
             set
             {
-                SelectedItem = value == null ? null : Items.OfType<FontFamily>().FirstOrDefault( f => f.Name == value.Name );
+                SelectedItem = value == null ? null : Items.OfType<FontFamily>().FirstOrDefault(f => f.Name == value.Name);
             }
         }
 
-        protected override void OnSelectedIndexChanged( EventArgs e )
+        protected override void OnSelectedIndexChanged(EventArgs e)
         {
-            base.OnSelectedIndexChanged( e );
-            SelectedFontFamilyChanged?.Invoke( this, e );
+            base.OnSelectedIndexChanged(e);
+            SelectedFontFamilyChanged?.Invoke(this, e);
         }
     }
 }

@@ -39,24 +39,24 @@ namespace FontDialog
             set
             {
                 _lineWidth = value;
-                SelectedItem = Items.Contains( value ) ? (object)value : null;
+                SelectedItem = Items.Contains(value) ? (object)value : null;
             }
         }
 
         private void FillItems()
         {
             Items.Clear();
-            Items.AddRange( Enumerable.Range( _minimum, Math.Max( 0, _maximum - _minimum + 1 ) ).Cast<object>().ToArray() );
+            Items.AddRange(Enumerable.Range(_minimum, Math.Max(0, _maximum - _minimum + 1)).Cast<object>().ToArray());
             LineWidth = _lineWidth;
         }
 
-        protected override void OnSelectedIndexChanged( EventArgs e )
+        protected override void OnSelectedIndexChanged(EventArgs e)
         {
-            base.OnSelectedIndexChanged( e );
-            if ( SelectedItem != null )
+            base.OnSelectedIndexChanged(e);
+            if (SelectedItem != null)
             {
                 _lineWidth = (int)SelectedItem;
-                LineWidthChanged?.Invoke( this, e );
+                LineWidthChanged?.Invoke(this, e);
             }
         }
     }
