@@ -94,7 +94,9 @@ namespace Tests
                 HostDriver.Modal<AppearanceDialog>(() => host.ClickMenu("Appearance"), dialog =>
                 {
                     Assert.Equal(3, HostDriver.Child<FontDialog.LineWidthComboBox>(dialog, "cboLineWidth").LineWidth);
-                    Assert.True(HostDriver.Child<Control>(dialog, "annotationConfig").Bottom <= HostDriver.Child<Button>(dialog, "cmdOK").Top);
+                    var ok = HostDriver.Child<Button>(dialog, "cmdOK");
+                    Assert.InRange(HostDriver.Child<Control>(dialog, "annotationConfig").Bottom, 0, ok.Top);
+                    Assert.InRange(ok.Bottom, 0, dialog.ClientSize.Height);
                     HostDriver.Child<FontDialog.ColorComboBox>(dialog, "cboLineColor").SelectedColor = Color.Blue;
                     HostDriver.Child<FontDialog.LineWidthComboBox>(dialog, "cboLineWidth").SelectedItem = 4;
                     HostDriver.Child<FontDialog.ColorComboBox>(dialog, "cboTextColor").SelectedColor = Color.Red;

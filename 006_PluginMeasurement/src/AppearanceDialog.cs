@@ -18,6 +18,7 @@ namespace PluginMeasurement
 
         public AppearanceDialog()
         {
+            SuspendLayout();
             objectAppearance = new ObjectAppearanceCtrl { Name = "objectAppearance", Location = new Point(0, 0), Size = new Size(464, 120) };
             annotationConfig = new AnnotationConfigCtrl { Name = "annotationConfig", Location = new Point(0, 120) };
             cmdOK = new Button { Name = "cmdOK", Text = "OK", DialogResult = DialogResult.OK, Location = new Point(296, 466) };
@@ -32,6 +33,7 @@ namespace PluginMeasurement
             ClientSize = new Size(464, 498);
             Name = "AppearanceDialog";
             Text = "Appearance";
+            ResumeLayout(false);
 
             LocalizationManager.Resource = Localization.ResourceManager;
             LocalizationManager.UpdateControl(this);
