@@ -19,7 +19,7 @@ namespace PluginMeasurement
         public AppearanceDialog()
         {
             SuspendLayout();
-            objectAppearance = new ObjectAppearanceCtrl { Name = "objectAppearance", Location = new Point(0, 0), Size = new Size(464, 120) };
+            objectAppearance = new ObjectAppearanceCtrl { Name = "objectAppearance", Location = new Point(0, 0), AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink };
             annotationConfig = new AnnotationConfigCtrl { Name = "annotationConfig", Location = new Point(0, 120) };
             cmdOK = new Button { Name = "cmdOK", Text = "OK", DialogResult = DialogResult.OK, Location = new Point(296, 466) };
             cmdCancel = new Button { Name = "cmdCancel", Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(380, 466) };

@@ -180,8 +180,8 @@ namespace PluginMeasurement
             {
                 _name = name;
                 _zoomValues = new List<ConfigValues>();
-                // A new set starts with one "1x" level at 100 dots per unit with an undefined
-                // unit, already selected.
+                // A new set starts with one "1x" level at 100 dots per millimeter, already
+                // selected.
                 ConfigValues v = new ConfigValues() { Name = "1x", DotsPerUnit = 100, Unit = LengthUnit.Millimeter };
                 _zoomValues.Add(v);
                 SelectedZoomFactor = v;

@@ -71,7 +71,8 @@ namespace Configuration
             cboConfig.SelectedIndexChanged += (s, e) => ShowConfig();
             txtName.TextChanged += (s, e) => { if (!_updating && SelectedConfig != null) { SelectedConfig.Name = txtName.Text; RefreshConfigs(); } };
             cmdNew.Click += (s, e) => { RefreshConfigs(_config.AddConfiguration()); };
-            cmdRemove.Click += (s, e) => { _config.RemoveConfiguration(SelectedConfig); RefreshConfigs(_config.SelectedConfiguration); };
+            // One set is kept (Mono lets a focused, disabled button be pressed).
+            cmdRemove.Click += (s, e) => { if (_config.Configurations.Count > 1) _config.RemoveConfiguration(SelectedConfig); RefreshConfigs(_config.SelectedConfiguration); };
             lstZoom.SelectedIndexChanged += (s, e) => ShowZoom();
             txtZoomName.TextChanged += (s, e) => { if (!_updating && SelectedZoom != null) { SelectedZoom.Name = txtZoomName.Text; RefreshZooms(SelectedZoom); } };
             cmdAddZoom.Click += (s, e) =>
