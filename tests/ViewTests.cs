@@ -124,12 +124,14 @@ namespace Tests
             using (var host = new HostDriver())
             {
                 host.Measure("Line", new PointF(100, 50), new PointF(400, 50));
+                var line = (LineObject)Measurement.Objects.Single();
+                Assert.StartsWith("Length: 3 Millimeter", line.ToString());
                 string image = Path.Combine(Path.GetTempPath(), "measurement-large.png");
                 using (var large = new Bitmap(1280, 960))
                     large.Save(image);
                 host.Form.ChangeDevice(image);
-                var line = (LineObject)Measurement.Objects.Single();
                 Assert.Equal(new PointF(200, 100), line.A);
+                Assert.StartsWith("Length: 6 Millimeter", line.ToString());
 
                 host.Form.Device.Lose();
                 Assert.Empty(Measurement.Objects);

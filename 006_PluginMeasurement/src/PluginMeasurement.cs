@@ -308,6 +308,8 @@ namespace PluginMeasurement
 		private void OnRestoreFromRelativeLocation()
 		{
 			Measurement.RestoreFromRelativeLocation(DataSize);
+			// Lengths in pixels change with the frame size, so labels and table are refreshed.
+			UpdateObjectValues();
 			_overlayEnabled = true;
 
 		}
@@ -520,7 +522,7 @@ namespace PluginMeasurement
 
 			if (_multiSelectEnabled)
 			{
-				// KeyValue 90 is Z and 89 is Y, so with Control held these act as Ctrl+Z and
+				// KeyCode 90 is Z and 89 is Y, so with Control held these act as Ctrl+Z and
 				// Ctrl+Y.
 				if ((int)e.KeyCode == 90)
 				{

@@ -44,6 +44,8 @@ namespace Host
             AddHostButton("Flip H", () => { _hFlip = !_hFlip; TransformChanged(); });
             AddHostButton("Flip V", () => { _vFlip = !_vFlip; TransformChanged(); });
             AddHostButton("Save snapshot with overlay", SaveSnapshotWithDialog);
+            AddHostButton("Open image…", OpenImageWithDialog);
+            AddHostButton("Disconnect camera", () => Device.Lose());
             _hostBar.Controls.Add(_externalValues);
             Controls.Add(_liveView);
             Controls.Add(_tabs);
@@ -173,6 +175,15 @@ namespace Host
             string filename = "snapshot.png";
             if (ShowSaveImageDialog(ref filename) == DialogResult.OK)
                 SaveSnapshot(filename);
+        }
+
+        private void OpenImageWithDialog()
+        {
+            using (var dlg = new OpenFileDialog { Filter = "Images|*.png;*.jpg;*.jpeg;*.bmp;*.gif;*.tif;*.tiff" })
+            {
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                    ChangeDevice(dlg.FileName);
+            }
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
