@@ -30,6 +30,7 @@ namespace Tests
             using (var grey = new Bitmap(5, 3, System.Drawing.Imaging.PixelFormat.Format8bppIndexed))
             using (var greyBack = new Bitmap(5, 3, System.Drawing.Imaging.PixelFormat.Format8bppIndexed))
             using (var argb = new Bitmap(3, 2, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+            using (var wideBack = new Bitmap(5, 3, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
             {
                 var data = grey.LockBits(new Rectangle(0, 0, 5, 3), ImageLockMode.WriteOnly, grey.PixelFormat);
                 for (int i = 0; i < data.Stride * 3; i++)
@@ -39,6 +40,7 @@ namespace Tests
                 greyTexture.UpdateContent(grey);
                 Assert.True(greyTexture.GetData(greyBack));
                 Assert.Equal(Bytes(grey), Bytes(greyBack));
+                Assert.Equal("Pixelformats does not match.", Assert.Throws<Exception>(() => greyTexture.GetData(wideBack)).Message);
 
                 argb.SetPixel(0, 0, Color.Red);
                 argb.SetPixel(2, 1, Color.FromArgb(128, 0, 0, 255));

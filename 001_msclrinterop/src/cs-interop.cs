@@ -294,11 +294,17 @@ namespace BRARERIX.Graphics
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool GetData(System.Drawing.Bitmap bmp)
         {
-            // Only the 8-bit case is checked. A 32-bit bitmap paired with a PY800 texture passes
-            // through, with no check on its dimensions either.
-            if ((bmp.PixelFormat == System.Drawing.Imaging.PixelFormat.Format8bppIndexed) && (NativeMethods.texture_get_format(_texture) != calberio.PixelFormat.PY800))
+            // The full texture is written, so the bitmap must have the texture's pixel depth and
+            // at least its size.
+            calberio.PixelFormat format = NativeMethods.texture_get_format(_texture);
+            int bits = (format == calberio.PixelFormat.PY800) ? 8 : ((format == calberio.PixelFormat.PY16) ? 16 : 32);
+            if (((bmp.PixelFormat == System.Drawing.Imaging.PixelFormat.Format8bppIndexed) && (format != calberio.PixelFormat.PY800)) || (System.Drawing.Image.GetPixelFormatSize(bmp.PixelFormat) != bits))
             {
                 throw new System.Exception("Pixelformats does not match.");
+            }
+            if ((bmp.Width < NativeMethods.texture_get_width(_texture)) || (bmp.Height < NativeMethods.texture_get_height(_texture)))
+            {
+                throw new System.Exception("Bitmap is smaller than the texture.");
             }
             System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height);
             // The lock is WriteOnly because the texture's pixels overwrite the bitmap's contents.
@@ -531,10 +537,10 @@ namespace BRARERIX.Graphics
                 throw new System.Exception("failed to load image.");
             }
             PixelFormat format;
-            // Any format other than 32-bit ARGB is treated as PY800, including 24-bit and 32-bit
-            // RGB images. UpdateContent then throws for any bitmap that is neither 8-bit indexed
+            // Any format other than 32-bit ARGB or RGB is treated as PY800, including 24-bit RGB
+            // images. UpdateContent then throws for any bitmap that is neither 8-bit indexed
             // nor 32-bit.
-            if (bmp.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppArgb)
+            if ((bmp.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppArgb) && (bmp.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppRgb))
             {
                 format = PixelFormat.PY800;
             }
@@ -543,7 +549,19 @@ namespace BRARERIX.Graphics
                 format = PixelFormat.RGB32;
             }
             Texture2D tex = new Texture2D(this, bmp.Width, bmp.Height, format, TextureFlags.DEFAULT);
-            tex.UpdateContent(bmp);
+            try
+            {
+                tex.UpdateContent(bmp);
+            }
+            catch
+            {
+                tex.Dispose();
+                throw;
+            }
+            finally
+            {
+                bmp.Dispose();
+            }
             return tex;
         }
 
@@ -553,7 +571,7 @@ namespace BRARERIX.Graphics
             // as a metafile, throws InvalidCastException here.
             System.Drawing.Bitmap bmp = (System.Drawing.Bitmap)System.Drawing.Image.FromFile(filename);
             PixelFormat format;
-            if (bmp.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppArgb)
+            if ((bmp.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppArgb) && (bmp.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppRgb))
             {
                 format = PixelFormat.PY800;
             }
@@ -562,7 +580,19 @@ namespace BRARERIX.Graphics
                 format = PixelFormat.RGB32;
             }
             Texture2D tex = new Texture2D(this, bmp.Width, bmp.Height, format, TextureFlags.DEFAULT);
-            tex.UpdateContent(bmp);
+            try
+            {
+                tex.UpdateContent(bmp);
+            }
+            catch
+            {
+                tex.Dispose();
+                throw;
+            }
+            finally
+            {
+                bmp.Dispose();
+            }
             return tex;
         }
 
