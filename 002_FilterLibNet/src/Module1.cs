@@ -201,6 +201,8 @@ internal partial class Module1
 
             *(int*)((byte*)ptr + 24) = *(int*)((byte*)e + 10240);
             *(int*)((byte*)ptr + 20) = *(int*)((byte*)e + 10244);
+            // The new entry becomes the parent of the sections opened inside it.
+            *(int*)((byte*)e + 10240) = (int)ptr;
             *(int*)((byte*)e + 10244) = *(int*)((byte*)e + 10244) + 1;
             result = ptr;
         }

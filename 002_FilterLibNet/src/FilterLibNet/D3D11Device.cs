@@ -23,17 +23,17 @@ namespace FilterLibNet
 		}
 
 		/// <summary>
-		/// The method names differ from the native calls they make, for example Scale calls
-		/// SetD3D11Offset. Callers should go by the native call.
+		/// Some method names differ from the native calls they make, for example Rotate calls
+		/// SetD3D11Brightness. Callers should go by the native call.
 		/// </summary>
 		public unsafe void Scale(float x, float y)
 		{
-			Module1.SetD3D11Offset(_device, x, y);
+			Module1.SetD3D11Scale(_device, x, y);
 		}
 
 		public unsafe void Translate(float x, float y)
 		{
-			Module1.SetD3D11Scale(_device, x, y);
+			Module1.SetD3D11Offset(_device, x, y);
 		}
 
 		public unsafe void Rotate(float v)
