@@ -116,6 +116,16 @@ namespace Tests
             foreach (var key in new[] { Keys.C, Keys.D1 | Keys.Shift, Keys.F1, Keys.Multiply, Keys.Back, Keys.X | Keys.Shift })
                 keyDown.Invoke(_view, new object[] { new KeyEventArgs(key) });
             Assert.Equal("abcX", box.Text);
+            Render();
+            // The caret blinks after the text while the box has the focus.
+            int caretX = 10 + box.Padding.Left + (int)box.TextSize.Width - 1;
+            var caretShown = Enumerable.Range(0, 12).Select(i =>
+            {
+                Thread.Sleep(100);
+                Render();
+                return Enumerable.Range(10, box.Size.Height).Count(y => _bitmap.GetPixel(caretX, y).R > 128);
+            }).Distinct();
+            Assert.Equal(2, caretShown.Count());
 
             MyGui.OnMouseMove(null, At(250, 150));
             MyGui.OnMouseDown(null, At(250, 150, MouseButtons.Left));

@@ -1025,7 +1025,7 @@ namespace GraphicsGui
         {
             _fadeIn = true;
             _fadeOut = false;
-            _fadeTime = DateTime.Now.TimeOfDay.TotalMilliseconds;
+            _fadeTime = DateTime.Now.Ticks / (double) TimeSpan.TicksPerMillisecond;
             Visible = true;
         }
 
@@ -1033,7 +1033,7 @@ namespace GraphicsGui
         {
             _fadeIn = false;
             _fadeOut = true;
-            _fadeTime = DateTime.Now.TimeOfDay.TotalMilliseconds;
+            _fadeTime = DateTime.Now.Ticks / (double) TimeSpan.TicksPerMillisecond;
         }
 
         /// <summary>
@@ -1070,8 +1070,8 @@ namespace GraphicsGui
         {
             if (_fadeIn)
             {
-                double time = DateTime.Now.TimeOfDay.TotalMilliseconds - _fadeTime;
-                time = Math.Min(time, _fadeTime);
+                double time = DateTime.Now.Ticks / (double) TimeSpan.TicksPerMillisecond - _fadeTime;
+                time = Math.Min(time, FadeInTime);
                 // Alpha rises linearly over FadeInTime milliseconds. For example, after 250 ms
                 // with FadeInTime 1000, Alpha is 0.25.
                 Alpha = (float) Math.Min(1.0f, time/FadeInTime);
@@ -1086,7 +1086,7 @@ namespace GraphicsGui
             }
             else if (_fadeOut)
             {
-                double time = DateTime.Now.TimeOfDay.TotalMilliseconds - _fadeTime;
+                double time = DateTime.Now.Ticks / (double) TimeSpan.TicksPerMillisecond - _fadeTime;
                 // Fading out starts only after FadeDelay milliseconds. For example, with a delay
                 // of 1000 and FadeOutTime 1000, Alpha is 0.5 after 1500 ms and 0 after 2000 ms,
                 // when the gadget is then hidden.

@@ -105,7 +105,7 @@ namespace GraphicsGui
 
             // The background extends 5 pixels around the bar and up over the text, which sits 2
             // pixels above the bar.
-            renderer.DrawFilledRectangle(-5, -_textSize.Height -2 -5, Size.Width + 10, Size.Height + 10 + _textSize.Height +2 +5);
+            renderer.DrawFilledRectangle(-5, -_textSize.Height -2 -5, Size.Width + 10, Size.Height + 5 + _textSize.Height +2 +5);
 
             if (BorderEnabled)
             {

@@ -134,6 +134,7 @@ namespace GraphicsGui
                     break;
 
             }
+            float caretx = 0, carety = 0, caretHeight = 0;
             foreach (var line in lines)
             {
                 float currx = 0;
@@ -156,8 +157,22 @@ namespace GraphicsGui
                         break;
                 }
                 renderer.DrawText(line.Text, currx, curry, _internalFont);
+                caretx = currx + line.Width;
+                carety = curry;
+                caretHeight = line.Height;
                 curry += line.Height * linespacing;
             }
+            // The blinking caret stands after the last line's text while the box has the focus.
+            if (Focus && _showCaret)
+                renderer.DrawFilledRectangle(caretx, carety, 1, caretHeight);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            // The timer re-arms itself while focused, so it stops with the box.
+            if (disposing)
+                _timer.Dispose();
         }
     }
 }
