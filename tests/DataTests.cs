@@ -117,6 +117,7 @@ namespace Tests
                     System.Threading.Thread.CurrentThread.CurrentCulture = culture;
                 }
                 Assert.True(File.Exists(xml));
+                Assert.ThrowsAny<Exception>(() => Measurement.SaveObjects(new MemoryStream(new byte[0], false)));
 
                 host.ClickMenu("Delete Objects");
                 Assert.Empty(Measurement.Objects);

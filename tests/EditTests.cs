@@ -46,6 +46,9 @@ namespace Tests
                 Assert.InRange(second.B.Y, 399, 401); // whole window pixels, half a pixel off centre
                 Assert.Equal(300, second.B.X);
                 Assert.Equal(new PointF(100, 300), second.A);
+
+                Measurement.SelectedObjects = null;
+                Assert.Empty(Measurement.SelectedObjects);
             }
         }
 

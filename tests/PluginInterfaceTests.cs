@@ -59,7 +59,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TexturesScaleAlongTheirAxesAndFontsKeepTheirStyle()
+        public void TexturesScaleAndReleaseTheirBitmapsAndFontsKeepTheirStyle()
         {
             using (var bitmap = new Bitmap(100, 100))
             using (var renderer = GDIRenderer.FromImage(bitmap))
@@ -71,6 +71,24 @@ namespace Tests
                 renderer.DrawTexture(renderer.CreateTexture(white, false), 0, 0);
                 Assert.Equal(255, bitmap.GetPixel(30, 5).A);
                 Assert.Equal(0, bitmap.GetPixel(5, 30).A);
+
+                // A faded texture is scaled to the size asked for, not cropped to it.
+                renderer.Scaling = new SizeF(1, 1);
+                renderer.Alpha = 0.5f;
+                renderer.DrawTexture(renderer.CreateTexture(white, false), 0, 0, 40, 40);
+                Assert.InRange(bitmap.GetPixel(35, 35).A, 100, 160);
+
+                renderer.NotifyResize(new Size(20, 20));
+                Assert.Equal(100, bitmap.Width);
+            }
+            var measurementTexture = new PluginMeasurement.GDITexture(10, 10);
+            var interfaceTexture = new PluginInterface.GDITexture(10, 10);
+            foreach (var (texture, first) in new (Rendering.ITexture, Bitmap)[] { (measurementTexture, measurementTexture.Data), (interfaceTexture, interfaceTexture.Data) })
+            {
+                texture.UpdateContent(new Bitmap(4, 4));
+                Assert.Throws<ArgumentException>(() => first.Width);
+                texture.UpdateContent((Bitmap)null);
+                Assert.Equal(Size.Empty, texture.Size);
             }
             using (var bold = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Bold))
             {

@@ -21,7 +21,7 @@ namespace PluginInterface
 		{
 			Size = f.Size;
 			Height = 0;
-			FontFamily = f.FontFamily.ToString();
+			FontFamily = f.FontFamily.Name;
 			Font = f;
 		}
 

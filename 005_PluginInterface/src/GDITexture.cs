@@ -56,7 +56,7 @@ namespace PluginInterface
 			// itself.
 			ReleaseBitmap();
 			_data = image;
-			_size = _data.Size;
+			_size = (_data != null) ? _data.Size : Size.Empty;
 			if (_automidhandle && _data != null)
 				_handle = new PointF(Size.Width / 2.0f, Size.Height / 2.0f);
 		}
@@ -77,6 +77,8 @@ namespace PluginInterface
 
 		public void ReleaseBitmap()
 		{
+			if (_data != null)
+				_data.Dispose();
 		}
 
 		public Size Size { get { return _size; } }

@@ -189,9 +189,12 @@ namespace PluginMeasurement
             // The label is cleared with the control's own BackColor so only the padded box shows
             // the chosen background.
             g.Clear(this.BackColor);
-            g.FillRectangle(new System.Drawing.SolidBrush(_backColor), r);
-            g.DrawRectangle(new System.Drawing.Pen(_borderColor), r);
-            g.DrawString(SampleText, SelectedFont, new System.Drawing.SolidBrush(_textColor), pnt);
+            using (var backBrush = new System.Drawing.SolidBrush(_backColor))
+                g.FillRectangle(backBrush, r);
+            using (var borderPen = new System.Drawing.Pen(_borderColor))
+                g.DrawRectangle(borderPen, r);
+            using (var textBrush = new System.Drawing.SolidBrush(_textColor))
+                g.DrawString(SampleText, SelectedFont, textBrush, pnt);
 
         }
         #endregion

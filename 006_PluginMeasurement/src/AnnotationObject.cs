@@ -94,8 +94,8 @@ namespace PluginMeasurement
 
         public void InitTextBox(Control scrollZoomWindow)
         {
+            // CreateAnnotation has already registered the label's handlers.
             this.ScrollAndZoomWindow = scrollZoomWindow;
-            InitAnnotationTextBox(this);
             StartTextInput();
         }
 
@@ -114,10 +114,24 @@ namespace PluginMeasurement
             localThis.Annotation.Focus = true;
             // The editor is created once and reused until the label loses focus, which disposes it
             // and sets it back to null.
+            // The handlers are added once, when the editor is created.
             if (_txtBox == null)
             {
                 _txtBox = new TextBox();
                 _txtBox.Parent = ScrollAndZoomWindow;
+                _txtBox.KeyDown += new KeyEventHandler((sender, eArgs) =>
+                {
+                    // Ctrl+A selects all of the text, and the key press is suppressed so it does not
+                    // reach the control as typed input.
+                    if (eArgs.Control && eArgs.KeyCode == Keys.A)
+                    {
+                        ((TextBox)sender)?.SelectAll();
+                        eArgs.SuppressKeyPress = true;
+                        eArgs.Handled = true;
+                    }
+                });
+                _txtBox.TextChanged += (s2, e2) => localThis.Annotation.Text = _txtBox.Text;
+                _txtBox.LostFocus += (s2, e2) => { _txtBox.Visible = false; ScrollAndZoomWindow.Focus(); };
             }
             _txtBox.Text = localThis.Annotation.Text;
             _txtBox.ShortcutsEnabled = true;
@@ -127,21 +141,6 @@ namespace PluginMeasurement
             _txtBox.Size = new Size(localThis.Annotation.ClientRectangle.Width, localThis.Annotation.ClientRectangle.Height);
             _txtBox.SelectAll();
             _txtBox.Focus();
-            // These handlers are added on every call, so reusing the same TextBox stacks duplicate
-            // handlers.
-            _txtBox.KeyDown += new KeyEventHandler((sender, eArgs) =>
-            {
-                // Ctrl+A selects all of the text, and the key press is suppressed so it does not
-                // reach the control as typed input.
-                if (eArgs.Control && eArgs.KeyCode == Keys.A)
-                {
-                    ((TextBox)sender)?.SelectAll();
-                    eArgs.SuppressKeyPress = true;
-                    eArgs.Handled = true;
-                }
-            });
-            _txtBox.TextChanged += (s2, e2) => localThis.Annotation.Text = _txtBox.Text;
-            _txtBox.LostFocus += (s2, e2) => { _txtBox.Visible = false; ScrollAndZoomWindow.Focus(); };
         }
 
         #region TextBox Editing

@@ -427,7 +427,7 @@ namespace PluginMeasurement
 				UpdateText();
 				return _text;
 			}
-			catch { return base.ToString(); /* threads sometimes disagree on sizes, just ignore this time around*/ };
+			catch { _updateText = true; return base.ToString(); /* threads sometimes disagree on sizes, just ignore this time around*/ };
 		}
 		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 		

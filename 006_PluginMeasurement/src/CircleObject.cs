@@ -168,8 +168,8 @@ namespace PluginMeasurement
 				// length.
 				float Width = Right.X - Left.X;
 				float Height = Right.Y - Left.Y;
-				Left = FixLocation(new PointF(p.X + Width / 2, p.Y + Height / 2));
-				Right = FixLocation(new PointF(p.X - Width / 2, p.Y - Height / 2));
+				Left = FixLocation(new PointF(p.X - Width / 2, p.Y - Height / 2));
+				Right = FixLocation(new PointF(p.X + Width / 2, p.Y + Height / 2));
 			}
 			UpdateInternal();
 			FixAnnotationLocation();

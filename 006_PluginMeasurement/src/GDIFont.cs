@@ -19,7 +19,7 @@ namespace PluginMeasurement
             Size = f.Size;
             // Height is always 0; Style is the font's own.
             Height = 0;
-            FontFamily = f.FontFamily.ToString();
+            FontFamily = f.FontFamily.Name;
 
             Font = f;
         }

@@ -14,6 +14,7 @@ namespace PluginMeasurement
     public class GDIRenderer : IRenderer
     {
         private System.Drawing.Bitmap _buffer;
+        private bool _ownsBuffer;
         private Graphics _gfx;
 
         private object _gfxlock = new object();
@@ -60,6 +61,7 @@ namespace PluginMeasurement
             lock (_gfxlock)
             {
                 _buffer = image;
+                _ownsBuffer = false;
 
                 _gfx = Graphics.FromImage(_buffer);
                 _gfx.InterpolationMode = InterpolationMode.Bilinear;
@@ -92,14 +94,15 @@ namespace PluginMeasurement
                 }
 
                 // The old Graphics is disposed before its bitmap, because it draws into that
-                // bitmap.
+                // bitmap. A bitmap given to Init stays the caller's and is not disposed.
                 if (_gfx != null)
                     _gfx.Dispose();
 
-                if (_buffer != null)
+                if (_buffer != null && _ownsBuffer)
                     _buffer.Dispose();
 
                 _buffer = new Bitmap(size.Width, size.Height);
+                _ownsBuffer = true;
 
                 _gfx = Graphics.FromImage(_buffer);
                 _gfx.InterpolationMode = InterpolationMode.NearestNeighbor;
@@ -242,7 +245,7 @@ namespace PluginMeasurement
                             break;
                         case FilterMode.Linear:
                             _gfx.CompositingQuality = CompositingQuality.Default;
-                            _gfx.InterpolationMode = InterpolationMode.NearestNeighbor;
+                            _gfx.InterpolationMode = InterpolationMode.Bilinear;
                             break;
                         case FilterMode.Bilinear:
                             _gfx.CompositingQuality = CompositingQuality.HighQuality;
@@ -368,10 +371,16 @@ namespace PluginMeasurement
                 lock (b)
                 {
                     if (useProperties == true)
-                        _gfx.DrawImage(b, destPara, (RectangleF)new Rectangle(0, 0, (int)width, (int)height), GraphicsUnit.Pixel, imageAttributes);
+                        _gfx.DrawImage(b, destPara, (RectangleF)new Rectangle(0, 0, b.Width, b.Height), GraphicsUnit.Pixel, imageAttributes);
                     else
                         _gfx.DrawImage(b, destPara);
                 }
+
+                path.Dispose();
+                m2.Dispose();
+                m.Dispose();
+                if (imageAttributes != null)
+                    imageAttributes.Dispose();
 
             }
         }
@@ -445,6 +454,10 @@ namespace PluginMeasurement
                     _gfx.Dispose();
                     _gfx = null;
                 }
+                if (_buffer != null && _ownsBuffer)
+                    _buffer.Dispose();
+                _pen.Dispose();
+                _brush.Dispose();
             }
             disposed = true;
         }
@@ -511,8 +524,11 @@ namespace PluginMeasurement
         /// </summary>
         public void DrawOval(float x, float y, float width, float height)
         {
-            this._gfx.ResetTransform();
-            this._gfx.FillEllipse(_brush, new System.Drawing.Rectangle((int)x, (int)y, (int)width, (int)height));
+            lock (_gfxlock)
+            {
+                this._gfx.ResetTransform();
+                this._gfx.FillEllipse(_brush, new System.Drawing.Rectangle((int)x, (int)y, (int)width, (int)height));
+            }
         }
 
         public void DrawTexture(ITexture tex, float x, float y, float rotation, float sx, float sy, PointF[] coords)
@@ -545,8 +561,11 @@ namespace PluginMeasurement
 
         public void DrawPolygon(PointF[] points)
         {
-            this._gfx.ResetTransform();
-            this._gfx.FillPolygon(_brush, points);
+            lock (_gfxlock)
+            {
+                this._gfx.ResetTransform();
+                this._gfx.FillPolygon(_brush, points);
+            }
         }
     }
 }

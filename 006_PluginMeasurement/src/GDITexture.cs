@@ -52,7 +52,7 @@ namespace PluginMeasurement
             if (_data == image) return;
             ReleaseBitmap();
             _data = image;
-            _size = _data.Size;
+            _size = (_data != null) ? _data.Size : Size.Empty;
             if (_automidhandle && _data != null)
             {
                 _handle = new PointF(this.Size.Width / 2.0f, this.Size.Height / 2.0f);
@@ -77,6 +77,7 @@ namespace PluginMeasurement
         {
             if (_data != null)
             {
+                _data.Dispose();
             }
         }
 

@@ -244,6 +244,7 @@ namespace PluginMeasurement
             catch (Exception ex)
             {
                 Log.WriteException(ex);
+                throw;
             }
         }
         #endregion file handling
@@ -403,6 +404,7 @@ namespace PluginMeasurement
 			}
 			catch
 			{
+				_skipStackUpdate = false;
 			}
 			return UndoEnabled;
 		}
@@ -438,6 +440,7 @@ namespace PluginMeasurement
 			}
 			catch
 			{
+				_skipStackUpdate = false;
 			}
 			return RedoEnabled;
 		}
@@ -610,9 +613,9 @@ namespace PluginMeasurement
 							}
 						}
 					}
-					// The list is stored as given, and null is accepted. Objects in it get a red
-					// annotation border.
-					_selectedObjects = value;
+					// The list is stored as given, and null clears the selection. Objects in it get
+					// a red annotation border.
+					_selectedObjects = value ?? new List<BaseMeasurementObject>();
 					
 					if ((_selectedObjects != null) && (_selectedObjects.Count > 0))
 					{
@@ -1001,6 +1004,8 @@ namespace PluginMeasurement
                 // The font is cached and rebuilt only when the scale factor changes.
                 if (_scalingFont == null || _lastScale != scale)
                 {
+                    if (_scalingFont != null)
+                        _scalingFont.Dispose();
                     _scalingFont = new Font("arial", 12 * scale, FontStyle.Regular);
                 }
 			    _lastScale = scale;
@@ -1171,8 +1176,9 @@ namespace PluginMeasurement
 			{
 				SerializeToXML(Config.GetType(), Config, path);
 			}
-			catch
+			catch (Exception ex)
 			{
+				Log.WriteException(ex);
 			}
 		}
 
@@ -1200,18 +1206,22 @@ namespace PluginMeasurement
         private static void SerializeToXML(Type t, Object obj, string filename)
 		{
 			XmlSerializer serializer = new XmlSerializer(t);
-			StreamWriter sw = new StreamWriter(filename);
-			serializer.Serialize(sw, obj);
-			sw.Close();
+			using (StreamWriter sw = new StreamWriter(filename))
+			{
+				serializer.Serialize(sw, obj);
+				sw.Close();
+			}
 		}
 
         private static Object DeserializeFromXML(Type t, string filename)
 		{
 			XmlSerializer serializer = new XmlSerializer(t);
-			StreamReader sr = new StreamReader(filename);
-			Object obj = serializer.Deserialize(sr);
-			sr.Close();
-			return obj;
+			using (StreamReader sr = new StreamReader(filename))
+			{
+				Object obj = serializer.Deserialize(sr);
+				sr.Close();
+				return obj;
+			}
 		}
 
         public static bool MicroscopyMeasureEnabled = false;

@@ -157,6 +157,7 @@ namespace PluginMeasurement
             // that.
             RestoreFromRelativeLocation(Measurement.DataSize);
             Annotation.Location = new Point((int)(annoPoint.X * Measurement.DataSize.Width), (int)(annoPoint.Y * Measurement.DataSize.Height));
+            UpdateRelativeAnnotationLocation();
         }
 
         /// <summary>
