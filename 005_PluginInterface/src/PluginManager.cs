@@ -167,6 +167,8 @@ namespace PluginInterface
                  catch
                  {
                      p.OnClose();
+                     // Its factory drops it, so DestroyInstances does not close it again.
+                     PluginFactories.First(f => f.GetInstance() == p).DestroyInstance();
                  }
 
              });

@@ -735,17 +735,20 @@ namespace PluginMeasurement
 				{
 					Type type = ImplementedMeasurandTypes[i];
 					// A new line separates measurand types, but only once at least one property
-					// has been written. Properties of the same type stay on one line.
-					if (cnt > 0)
-					{
-						_text += Environment.NewLine;
-					}
+					// has been written, and only before a type that writes one. Properties of the
+					// same type stay on one line.
+					bool newLine = cnt > 0;
 					foreach (var mp in type.GetProperties())
 					{ 
 						// A measurand property is shown only if this class exposes a property with
 						// the same name. The value is read through the interface's PropertyInfo.
 						if (GetType().GetProperties().FirstOrDefault(pp => pp.Name == mp.Name) != null)
 						{
+							if (newLine)
+							{
+								_text += Environment.NewLine;
+								newLine = false;
+							}
 							if (typeof(IAngleMeasurand).IsAssignableFrom(type))
 							{
 								// Angles always use degrees, whatever length unit is configured.

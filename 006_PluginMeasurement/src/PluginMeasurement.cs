@@ -1772,20 +1772,20 @@ namespace PluginMeasurement
 			{
 				var filepath = dlg.FileName;
 				// A separate DataView is filled just for the export, so the CSV does not depend on
-				// whether the window is open. Every field is wrapped in quotes, and a null cell
-				// value becomes "".
+				// whether the window is open. Every field is wrapped in quotes, a quote in it is
+				// doubled, and a null cell value becomes "".
 				using (DataView v = new DataView()) 
 				{
 					v.UpdateData();
 
 					var lines = new System.Text.StringBuilder();
 					var columnNames = v.DataGrid.Columns.Cast<DataGridViewColumn>();
-					lines.AppendLine(string.Join(",", columnNames.Select(column => "\"" + column.HeaderText + "\"").ToArray()));
+					lines.AppendLine(string.Join(",", columnNames.Select(column => "\"" + column.HeaderText.Replace("\"", "\"\"") + "\"").ToArray()));
 
 					foreach (DataGridViewRow row in v.DataGrid.Rows)
 					{
 						var cells = row.Cells.Cast<DataGridViewCell>();
-						lines.AppendLine(string.Join(",", cells.Select(cell => "\"" + cell.Value + "\"").ToArray()));
+						lines.AppendLine(string.Join(",", cells.Select(cell => "\"" + Convert.ToString(cell.Value).Replace("\"", "\"\"") + "\"").ToArray()));
 					}
 					
 					// A write failure shows a message instead of propagating.

@@ -77,11 +77,8 @@ namespace BRARERIX.Image
             CPU_UsesSSE3 = ( CPU_SSE3 | CPU_UsesSSE2 ),
             CPU_UsesSSSE3 = ( CPU_SSSE3 | CPU_UsesSSE3 ),
             CPU_UsesSSE41 = ( CPU_SSE41 | CPU_UsesSSSE3 ),
-            /// <summary>
-            /// Only the AVX1 combination includes SSE 4.2; the AVX2 combination does not.
-            /// </summary>
             CPU_UsesAVX1 = ( CPU_AVX1 | CPU_SSE42 | CPU_UsesSSE41 ),
-            CPU_UsesAVX2 = ( CPU_AVX2 | CPU_UsesSSE41 ),
+            CPU_UsesAVX2 = ( CPU_AVX2 | CPU_UsesAVX1 ),
         }
 
         /// <summary>
