@@ -298,7 +298,7 @@ namespace BRARERIX.Graphics
             // at least its size.
             calberio.PixelFormat format = NativeMethods.texture_get_format(_texture);
             int bits = (format == calberio.PixelFormat.PY800) ? 8 : ((format == calberio.PixelFormat.PY16) ? 16 : 32);
-            if (((bmp.PixelFormat == System.Drawing.Imaging.PixelFormat.Format8bppIndexed) && (format != calberio.PixelFormat.PY800)) || (System.Drawing.Image.GetPixelFormatSize(bmp.PixelFormat) != bits))
+            if (System.Drawing.Image.GetPixelFormatSize(bmp.PixelFormat) != bits)
             {
                 throw new System.Exception("Pixelformats does not match.");
             }

@@ -1071,7 +1071,6 @@ namespace GraphicsGui
             if (_fadeIn)
             {
                 double time = DateTime.Now.Ticks / (double) TimeSpan.TicksPerMillisecond - _fadeTime;
-                time = Math.Min(time, FadeInTime);
                 // Alpha rises linearly over FadeInTime milliseconds. For example, after 250 ms
                 // with FadeInTime 1000, Alpha is 0.25.
                 Alpha = (float) Math.Min(1.0f, time/FadeInTime);
